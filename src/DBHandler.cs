@@ -16,7 +16,7 @@ public class DBHandler
     /// </summary>
     public static void openDB()
     {
-		if (UserData.g_languageType == LanguageType.zh_cn) {
+		if (UserData.g_languageType == MyLanguageType.LAN_TYPE_CH) {
 			openDB ("qycy.json");
 		} else {
 			openDB ("qycy_tr.json");

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ReuseScroller
+{
+    //成语列表：每个成语一行
+    public class DicViewController : MonoBehaviour
+    {
+        List<DicViewItemData> m_data = new List<DicViewItemData>();
+
+        public void showData(List<DicViewItemData> data)
+        {
+            m_data = data;
+
+            Global.DestroyChildren(gameObject.transform);
+            for (int i = 0; i < m_data.Count; i++)
+            {
+                GameObject item = new GameObject("item" + i);
+                item.transform.SetParent(gameObject.transform, false);
+
+                GameObject txt = new GameObject("Text");
+                txt.transform.SetParent(item.transform, false);
+                txt.AddComponent<Text>().text = m_data[i].name;
+            }
+        }
+    }
+}

@@ -1,0 +1,2 @@
+//剧情对话结束的回调
+public delegate void FinishHandler();

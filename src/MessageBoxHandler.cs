@@ -1,0 +1,2 @@
+//消息框按钮的回调
+public delegate void MessageBoxHandler();
