@@ -93,7 +93,6 @@ public class UserData
         g_chapter4_enableNum = PlayerPrefs.GetInt("chapter4_enableNum", 0);
         g_chapter5_enableNum = PlayerPrefs.GetInt("chapter5_enableNum", 0);
         g_chapter6_enableNum = PlayerPrefs.GetInt("chapter6_enableNum", 0);
-        // g_bFirstActive is read here but writeData never stores it.
         g_bFirstActive = PlayerPrefs.GetInt("first_active", 1);
     }
     //写用户数据到储存器
@@ -145,6 +144,7 @@ public class UserData
         PlayerPrefs.SetInt("chapter4_enableNum", g_chapter4_enableNum);
         PlayerPrefs.SetInt("chapter5_enableNum", g_chapter5_enableNum);
         PlayerPrefs.SetInt("chapter6_enableNum", g_chapter6_enableNum);
+        PlayerPrefs.SetInt("first_active", g_bFirstActive);
     }
 
     public static bool g_bFirstRun = false;
