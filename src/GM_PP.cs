@@ -94,6 +94,7 @@ public class GM_PP : MonoBehaviour
   /// </summary>
   void newQuestion(int index)
   {
+    m_currTipNum = 0;
     if (index == 0)
       spliteStr(m_rawMapData.sentence1);
     else
@@ -262,6 +263,7 @@ public class GM_PP : MonoBehaviour
         GameObject ins3 = GameObject.Instantiate(prefab3, prefab3.transform.position, Quaternion.Euler(0, 0, 0), panel);
         ins3.transform.localPosition = panelPos + new Vector3((index % lineNum + 1) * offsetItemX, 0 - (index / lineNum) * offsetItemY, 0);
         index += 3;
+        ins3.name = "dragBox" + (m_optBoxList.Count + 1);
         (ins3.transform.Find("Text1")).GetComponent<Text>().text = "" + m_spliteList[i][0];
         (ins3.transform.Find("Text2")).GetComponent<Text>().text = "" + m_spliteList[i][1];
         (ins3.transform.Find("Text3")).GetComponent<Text>().text = "" + m_spliteList[i][2];

@@ -8,6 +8,7 @@ namespace UnityEngine.EventSystems
         public Vector2 position;
         public Vector2 delta;
         public Vector2 pressPosition;
+        public Camera pressEventCamera;
         public PointerEventData() { }
         public PointerEventData(EventSystem system) { }
     }
