@@ -4,10 +4,10 @@ using UnityEngine.UI;
 
 namespace ReuseScroller
 {
-    //成语列表：每个成语一行
+    //成语列表：每个成语一行（DicViewCell）
     public class DicViewController : MonoBehaviour
     {
-        List<DicViewItemData> m_data = new List<DicViewItemData>();
+        public List<DicViewItemData> m_data = new List<DicViewItemData>();
 
         public void showData(List<DicViewItemData> data)
         {
@@ -18,10 +18,7 @@ namespace ReuseScroller
             {
                 GameObject item = new GameObject("item" + i);
                 item.transform.SetParent(gameObject.transform, false);
-
-                GameObject txt = new GameObject("Text");
-                txt.transform.SetParent(item.transform, false);
-                txt.AddComponent<Text>().text = m_data[i].name;
+                item.AddComponent<DicViewCell>().UpdateContent(this, i);
             }
         }
     }

@@ -5,7 +5,7 @@ namespace ReuseScroller
     {
         public string name;//成语
         public bool bLove;//已收藏
-        public bool bItemLoveFlag;//显示收藏按钮
+        public bool bItemLoveFlag;//收藏状态已从用户库读出（没读时为 false）
         public bool bHighlight;//高亮
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-//角色窗口：等级、学识、钱、体力和物品
+//角色窗口：等级、学识、钱、体力和物品，打开收集品（书籍、成语故事、物品）
 public class RoleWindow : MonoBehaviour
 {
     public void updateInfo()
@@ -19,6 +19,27 @@ public class RoleWindow : MonoBehaviour
     void setText(string path, string txt)
     {
         gameObject.transform.Find(path).GetComponent<Text>().text = txt;
+    }
+
+    // 书籍
+    public void OnBookBtn()
+    {
+        Global.g_createPrefabWnd("bookWin").GetComponent<bookWin>().showBookName();
+        Global.g_playSound("btn_click");
+    }
+
+    // 成语故事
+    public void OnCYGSBtn()
+    {
+        Global.g_createPrefabWnd("cygsWin").GetComponent<cygsWin>().showCYGSName();
+        Global.g_playSound("btn_click");
+    }
+
+    // 物品
+    public void OnGoodsBtn()
+    {
+        Global.g_createPrefabWnd("goodsWin").GetComponent<goodsWin>().showGoodsName();
+        Global.g_playSound("btn_click");
     }
 
     public void onClose()

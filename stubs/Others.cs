@@ -1,6 +1,6 @@
 // Stand-ins for outside code that cannot be had here: Umeng analytics, UniWebView, the ad
-// network, and the namespaces of Spine and UnityEngine.Networking that the scripts import
-// without using. None of them reaches a network.
+// network, and the namespace of Spine that the scripts import without using. None of them
+// reaches a network.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,8 +16,6 @@ namespace Umeng
 
 /// <summary>Spine's namespace: imported by scripts that use none of it.</summary>
 namespace Spine.Unity { public static class SpineNamespace { } }
-/// <summary>Unity networking's namespace: imported by scripts that use none of it.</summary>
-namespace UnityEngine.Networking { public static class NetworkingNamespace { } }
 
 /// <summary>Web view stand-in: Load records the URL, Show marks it shown.</summary>
 public class UniWebView : MonoBehaviour
