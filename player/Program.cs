@@ -17,7 +17,7 @@ public static class Program
   call PATH METHOD [ARG...]          invoke a method on the object's component that has it
   press X Y | move X Y | release X Y mouse button 0 at a screen point
   key NAME                           a key down for one frame (Escape, Return)
-  show [PATH]                        print the object tree with active flags and texts
+  show [PATH]                        print the object tree with active flags, texts and screen points
   set PATH TEXT                      type into an input field
   scene NAME                         load a scene";
 
@@ -128,7 +128,8 @@ public static class Program
         string text = go.GetComponents<InputField>().Select(i => i.text).Concat(go.GetComponents<Text>().Select(x => x.text))
             .Concat(go.GetComponents<TextMesh>().Select(x => x.text)).FirstOrDefault();
         Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " [off]")
-                          + (scripts == "" ? "" : " {" + scripts + "}") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\""));
+                          + (scripts == "" ? "" : " {" + scripts + "}") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\"")
+                          + (t.position == Vector3.zero ? "" : $" @{t.position.x:F0},{t.position.y:F0}"));
         foreach (Transform c in t) Print(c, depth + 1);
     }
 }
