@@ -8,16 +8,17 @@ using Xunit;
 
 public class LXTests
 {
-    // A new player enters level lx1 as SelectLevel sends them there.
+    // A player with chapter 1's first four levels won enters lx1 (level 5) as SelectLevel sends them.
     static void Enter(bool story, int money = 100, int knum = 1)
     {
         Play.NewPlayer();
         PlayerPrefs.SetInt("role_money", money);
         PlayerPrefs.SetInt("role_knum", knum);
+        PlayerPrefs.SetInt("chapter1_enableNum", 5);
         Play.Scene();
         Global.g_loadingLevelInfo = new LevelInfo { m_gmName = "gm_lx", m_dataFileName = "lx1" };
         UserData.g_currChapter = 1;
-        UserData.g_currLevel = 1;
+        UserData.g_currLevel = 5;
         Global.g_bEnableDialog = story;
         Play.Scene("gm_lx");
     }
@@ -88,7 +89,7 @@ public class LXTests
         Assert.Equal("你已经收集齐全部的【宝贝】", Play.Text("Canvas/FINISH_DLG/prize_show/memo"));
         Assert.Equal(2, Play.Find("Canvas/FINISH_DLG/prize_show").GetComponentsInChildren<PrizeItem>().Length);
         Assert.True(Finished("goods_玉佩") && Finished("people_孟子"));
-        Assert.Equal(2, PlayerPrefs.GetInt("chapter1_enableNum"));
+        Assert.Equal(6, PlayerPrefs.GetInt("chapter1_enableNum"));
         Assert.Equal(Vector3.zero, Play.Find("Canvas/FINISH_DLG").transform.localPosition);
 
         LX_FinishDlg dlg = Play.Get<LX_FinishDlg>("Canvas/FINISH_DLG");
@@ -210,11 +211,8 @@ public class LXTests
     [Fact]
     public void AMissedPrizeIsSavedUnfinishedAndAFinishedOneIsNotOfferedAgain()
     {
-        Play.NewPlayer();
-        Play.Scene();
-        UserDBHandler.savePrizes(new List<string> { "goods_玉佩" }, new List<string> { "goods_玉佩" }, 1, 1);
-        Global.g_loadingLevelInfo = new LevelInfo { m_gmName = "gm_lx", m_dataFileName = "lx1" };
-        Global.g_bEnableDialog = false;
+        Enter(story: false);
+        UserDBHandler.savePrizes(new List<string> { "goods_玉佩" }, new List<string> { "goods_玉佩" }, 1, 5);
         Play.Scene("gm_lx");
 
         // One prize left: it floats over one of the two groups; let it drift off unpicked.
