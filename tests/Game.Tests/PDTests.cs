@@ -124,7 +124,7 @@ public class PDTests
     [Fact]
     public void WrongPairsAndDecoysCostLivesUntilTheFailDialogThenAgainChargesCoinsElseKnowledgeElseNothing()
     {
-        GM_PD gm = Enter();
+        Enter();
         Play.Wait(1);
         // a decoy's half completes a real answer, but a decoy pair never matches
         Match(Chip("left", "狐假", true), Chip("right", "龙威", true));
