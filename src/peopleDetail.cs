@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+//人物详情窗口：标题是人物名，内容是相关成语和介绍
 public class peopleDetail : MonoBehaviour
 {
     void Start()

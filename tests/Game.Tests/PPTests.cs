@@ -76,16 +76,16 @@ public class PPTests
         Play.Get<StoryDLG>("Canvas/StoryDLG(Clone)").skip();
         Play.Wait(1);
         Assert.NotNull(Play.Find("Canvas/CLOUD_DLG(Clone)"));
-        Assert.Equal(16, gm.m_cellList.Count);
-        Assert.Equal("——屈原《离骚》", Play.Text("Canvas/GridPanel/miscPanel/Writer"));
+        Assert.Equal(22, gm.m_cellList.Count);
+        Assert.Equal("——《战国策·楚策四》", Play.Text("Canvas/GridPanel/miscPanel/Writer"));
 
         Solve(gm);
         Play.Wait(1.5f);
-        Assert.Equal("路漫漫其修远兮，吾将上下而求索。", string.Concat(gm.m_cellList.Select(c => c.transform.Find("Text").GetComponent<Text>().text)));
+        Assert.Equal("见兔而顾犬，未为晚也；亡羊而补牢，未为迟也。", string.Concat(gm.m_cellList.Select(c => c.transform.Find("Text").GetComponent<Text>().text)));
         Assert.Single(Play.Find("Canvas/TitlePanel").GetComponentsInChildren<Image>(), i => i.name == "treasure");
         gm.nextQuestion();
         Play.Wait(1);
-        Assert.Equal("——《周易·乾》", Play.Text("Canvas/GridPanel/miscPanel/Writer"));
+        Assert.Equal("——《庄子·秋水》", Play.Text("Canvas/GridPanel/miscPanel/Writer"));
         Solve(gm);
         Play.Wait(6.5f);
 
@@ -96,7 +96,7 @@ public class PPTests
         Assert.Equal(("你已经收集齐全部的【宝贝】", "学识+2"), (Play.Text(Finish + "prize_show/memo"), Play.Text(Finish + "prize_show/prizeText")));
         Assert.Equal((100 + pay, 4, 8), (UserData.g_money, UserData.g_knum, UserData.g_chapter1_enableNum));
         Assert.Equal((100 + pay, 4, 8), (PlayerPrefs.GetInt("role_money"), PlayerPrefs.GetInt("role_knum"), PlayerPrefs.GetInt("chapter1_enableNum")));
-        Assert.True(UserDBHandler.bFinishInPrizeTB("people_屈原") && UserDBHandler.bFinishInPrizeTB("book_周易"));
+        Assert.True(UserDBHandler.bFinishInPrizeTB("book_战国策") && UserDBHandler.bFinishInPrizeTB("people_庄子"));
         Assert.Equal(2, Play.Find(Finish + "prize_show").GetComponentsInChildren<PrizeItem>().Length);
 
         PP_FinishDlg dlg = Play.Get<PP_FinishDlg>("Canvas/FINISH_DLG");
@@ -104,7 +104,7 @@ public class PPTests
         dlg.showFinishCYList();
         Engine.Frame();
         Assert.NotEmpty(Play.Find("Canvas/roleWindow").GetComponents<RoleWindow>());
-        Assert.Equal(("上下求索", "自强不息"), (Play.Text("Canvas/RelatedCYList_DLG/rect/list/item0/Text"), Play.Text("Canvas/RelatedCYList_DLG/rect/list/item1/Text")));
+        Assert.Equal(("亡羊补牢", "井底之蛙"), (Play.Text("Canvas/RelatedCYList_DLG/rect/list/item0/Text"), Play.Text("Canvas/RelatedCYList_DLG/rect/list/item1/Text")));
         dlg.contiuneBtnClick();
         Engine.RunFrames(2);
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
@@ -116,7 +116,7 @@ public class PPTests
     {
         GM_PP gm = Load();
         MethodInfo newQuestion = typeof(GM_PP).GetMethod("newQuestion", BindingFlags.NonPublic | BindingFlags.Instance);
-        string[] sentences = { "路漫漫其修远兮，吾将上下而求索。", "天行健，君子以自强不息。" };
+        string[] sentences = { "见兔而顾犬，未为晚也；亡羊而补牢，未为迟也。", "井蛙不可以语于海者，拘于虚也。" };
         for (int seed = 0; seed < 20; seed++)
         {
             Random.InitState(seed);
@@ -124,8 +124,8 @@ public class PPTests
             Engine.Frame();
             string s = sentences[seed % 2];
             Assert.Equal(s.Length, gm.m_cellList.Count);
-            Assert.Equal(s.Select(c => "，。".Contains(c)), gm.m_cellList.Select(c => c.GetComponent<PP_Cell>().m_bFilled));
-            Assert.Equal(s.Replace("，", "").Replace("。", ""), string.Concat(gm.m_optBoxList.Select(Word)));
+            Assert.Equal(s.Select(c => "，；。".Contains(c)), gm.m_cellList.Select(c => c.GetComponent<PP_Cell>().m_bFilled));
+            Assert.Equal(string.Concat(s.Where(c => !"，；。".Contains(c))), string.Concat(gm.m_optBoxList.Select(Word)));
             Assert.Equal(gm.m_optBoxList.Count, gm.m_optBoxList.Select(b => b.name).Distinct().Count());
             foreach (GameObject box in gm.m_optBoxList)
             {
@@ -182,15 +182,15 @@ public class PPTests
     public void RefusedDropsSnapBackAMovedTreasureIsLostSavedUnfinishedAndOfferedAgainOnReplay()
     {
         GM_PP gm = Load();
-        // A tile over the comma is refused and goes back; one let go over no cell stays where it is.
+        // A tile over the first comma is refused and goes back; one let go over no cell stays where it is.
         GameObject multi = gm.m_optBoxList.First(b => Word(b).Length > 1);
         Vector3 home = multi.transform.position;
-        Drop(gm, multi, 6);
+        Drop(gm, multi, 4);
         Assert.Equal(home, multi.transform.position);
         Assert.Equal(-1, multi.GetComponent<DragBox>().m_startPosIndex);
         Drop(gm, multi, 0, new Vector3(0, -600, 0));
         Assert.Equal(new Vector3(0, -600, 0), multi.transform.position);
-        Assert.DoesNotContain(Enumerable.Range(0, 16), i => i != 7 && i != 15 && Filled(gm, i));
+        Assert.Equal(new[] { 5, 10, 16, 21 }, Enumerable.Range(0, 22).Where(i => Filled(gm, i)));
 
         // The treasure tile keeps its prize when put down again on the same cell, and loses it when moved.
         GameObject box = gm.m_optBoxList.First(b => b.GetComponent<DragBox>().getTreasureCode() != "");
@@ -198,9 +198,9 @@ public class PPTests
         Drop(gm, box, own);
         Drop(gm, box, own);
         Play.Wait(1.3f);
-        Assert.Equal("people_屈原", box.GetComponent<DragBox>().getTreasureCode());
-        Drop(gm, box, own < 8 ? 8 : 0);
-        Assert.Equal(own < 8 ? 8 : 0, box.GetComponent<DragBox>().m_startPosIndex);
+        Assert.Equal("book_战国策", box.GetComponent<DragBox>().getTreasureCode());
+        Drop(gm, box, own < 8 ? 11 : 0);
+        Assert.Equal(own < 8 ? 11 : 0, box.GetComponent<DragBox>().m_startPosIndex);
         Assert.False(Filled(gm, own));
         Play.Wait(1.3f);
         Assert.Equal("", box.GetComponent<DragBox>().getTreasureCode());
@@ -215,15 +215,15 @@ public class PPTests
         Play.Wait(6.5f);
         Assert.Equal(("还剩余 1 件【宝贝】没有收集到", "学识+1"), (Play.Text(Finish + "prize_show/memo"), Play.Text(Finish + "prize_show/prizeText")));
         Assert.Equal(3, UserData.g_knum);
-        Assert.True(UserDBHandler.bExistInPrizeTB("people_屈原") && !UserDBHandler.bFinishInPrizeTB("people_屈原"));
-        Assert.True(UserDBHandler.bFinishInPrizeTB("book_周易"));
+        Assert.True(UserDBHandler.bExistInPrizeTB("book_战国策") && !UserDBHandler.bFinishInPrizeTB("book_战国策"));
+        Assert.True(UserDBHandler.bFinishInPrizeTB("people_庄子"));
 
         Play.Get<PP_FinishDlg>("Canvas/FINISH_DLG").OnAgainClick();
         Play.Get<MessageBox>("Canvas/MessageBox").sureClick();
         Play.Wait(1);
         gm = Play.Get<GM_PP>("Canvas");
-        Assert.Equal(new[] { "people_屈原" }, gm.m_rawMapData.prizeList);
-        Assert.Equal("people_屈原", gm.m_optBoxList.Select(b => b.GetComponent<DragBox>().getTreasureCode()).Single(c => c != ""));
+        Assert.Equal(new[] { "book_战国策" }, gm.m_rawMapData.prizeList);
+        Assert.Equal("book_战国策", gm.m_optBoxList.Select(b => b.GetComponent<DragBox>().getTreasureCode()).Single(c => c != ""));
         Assert.Empty(Engine.Errors);
     }
 
@@ -250,7 +250,7 @@ public class PPTests
             Assert.Equal(left[i], (PlayerPrefs.GetInt("role_money"), PlayerPrefs.GetInt("role_knum", 1)));
             Assert.Equal("gm_pp", SceneManager.GetActiveScene().name);
             Assert.Null(Play.Find("Canvas/StoryDLG(Clone)"));
-            Assert.Equal(16, Play.Get<GM_PP>("Canvas").m_cellList.Count);
+            Assert.Equal(22, Play.Get<GM_PP>("Canvas").m_cellList.Count);
         }
 
         Input.Key(KeyCode.Escape);
