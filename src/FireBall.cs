@@ -28,9 +28,9 @@ public class FireBall
         return mLinkOptBox.getText();
     }
 
-    //和半径为 radius 的珠子相碰（两颗珠子一样大）
+    //飞进了以 pos 为圆心、radius 为半径的圈子
     public bool IsCross(Vector3 pos, float radius)
     {
-        return Vector2.Distance(mObj.transform.position, pos) < radius * 2;
+        return Vector2.Distance(mObj.transform.position, pos) < radius;
     }
 }
