@@ -120,6 +120,8 @@ public class JLTests
         gm = Load();
         Play.Wait(300);
         Assert.Equal("剩余圈数：0", Play.Text("Canvas/titlePanel/lifeNumTxt"));
+        Assert.Equal(Vector3.zero, Play.Find("Canvas/FAIL_DLG").transform.localPosition);
+        Assert.Equal(new Vector3(0, 1500, 0), Play.Find("Canvas/FINISH_DLG").transform.localPosition);
         Assert.Equal(new Vector3(1000, 1000, 0), gm.transform.position);
         Assert.Contains("fail", Global.g_audioManager.GetComponents<AudioSource>().SelectMany(a => a.played));
         Assert.Null(Play.Find(Finish + "data_show"));
