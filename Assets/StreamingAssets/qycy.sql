@@ -63,6 +63,11 @@ INSERT INTO book_tb VALUES
 INSERT INTO goods_tb VALUES ('goods_玉佩', '玉佩', '用玉雕成的佩饰，古人系在衣带上，走起路来叮当作响。');
 INSERT INTO people_tb VALUES ('people_孟子', '孟子', '相关成语：一暴十寒、专心致志', '战国时期邹国人，儒家学派的代表人物，主张性善，著有《孟子》。');
 
+-- 答题关 quiz3 的文学常识题（limit 6,2 的两行）
+INSERT INTO question_wxcs_tb VALUES
+('“井底之蛙”的故事出自《庄子》的哪一篇？', '《秋水》|《逍遥游》|《养生主》', '《庄子·秋水》里，井蛙向东海之鳖夸耀它的井。', '1'),
+('“唐宋八大家”中唐代有几位？', '一位|两位|三位', '唐代有韩愈、柳宗元两位，其余六位是宋人。', '2');
+
 -- 接龙 jl1 的成语和宝物
 INSERT INTO idiomLib VALUES
 ('骑虎难下', 'qí hǔ nán xià', '骑在老虎背上不敢下来。比喻事情迫于形势，不能中途停止。', '《晋书·温峤传》'),

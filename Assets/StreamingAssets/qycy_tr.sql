@@ -63,6 +63,11 @@ INSERT INTO book_tb VALUES
 INSERT INTO goods_tb VALUES ('goods_玉佩', '玉佩', '用玉雕成的佩飾，古人繫在衣帶上，走起路來叮噹作響。');
 INSERT INTO people_tb VALUES ('people_孟子', '孟子', '相關成語：一暴十寒、專心致志', '戰國時期鄒國人，儒家學派的代表人物，主張性善，著有《孟子》。');
 
+-- 答題關 quiz3 的文學常識題（limit 6,2 的兩行）
+INSERT INTO question_wxcs_tb VALUES
+('“井底之蛙”的故事出自《莊子》的哪一篇？', '《秋水》|《逍遙遊》|《養生主》', '《莊子·秋水》裡，井蛙向東海之鱉誇耀牠的井。', '1'),
+('“唐宋八大家”中唐代有幾位？', '一位|兩位|三位', '唐代有韓愈、柳宗元兩位，其餘六位是宋人。', '2');
+
 -- 接龍 jl1 的成語和寶物
 INSERT INTO idiomLib VALUES
 ('騎虎難下', 'qí hǔ nán xià', '騎在老虎背上不敢下來。比喻事情迫於形勢，不能中途停止。', '《晉書·溫嶠傳》'),
