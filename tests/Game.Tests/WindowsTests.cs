@@ -39,7 +39,8 @@ public class WindowsTests
         StartScene start = Start();
         start.OnDictionaryBtn();
         Engine.Frame();
-        Assert.Equal(12, Rows().Length);
+        string[] all = DBHandler.searchCyByName("").ToArray();
+        Assert.Equal(all, Rows());
         Assert.Equal(new[] { "守株待兔", "画蛇添足", "亡羊补牢" }, Rows().Take(3));
 
         Search("画");
@@ -47,7 +48,7 @@ public class WindowsTests
         Search("没有这个");
         Assert.Empty(Rows());
         Search("  ");
-        Assert.Equal(12, Rows().Length);
+        Assert.Equal(all, Rows());
 
         Play.Get<DicViewCell>(List + "/item9").OnItemClick();
         Engine.Frame();
