@@ -19,7 +19,8 @@ public static class Program
   key NAME                           a key down for one frame (Escape, Return)
   show [PATH]                        print the object tree with active flags and texts
   set PATH TEXT                      type into an input field
-  scene NAME                         load a scene";
+  scene NAME                         load a scene
+PATH: a/b/c from a root; name#N is the N-th child named name (clones all are X(Clone))";
 
     public static int Main(string[] args)
     {
