@@ -63,6 +63,11 @@ INSERT INTO book_tb VALUES
 INSERT INTO goods_tb VALUES ('goods_玉佩', '玉佩', '用玉雕成的佩飾，古人繫在衣帶上，走起路來叮噹作響。');
 INSERT INTO people_tb VALUES ('people_孟子', '孟子', '相關成語：一暴十寒、專心致志', '戰國時期鄒國人，儒家學派的代表人物，主張性善，著有《孟子》。');
 
+-- 答題關 quiz3 的文學常識題（limit 6,2 的兩行）
+INSERT INTO question_wxcs_tb VALUES
+('“井底之蛙”的故事出自《莊子》的哪一篇？', '《秋水》|《逍遙遊》|《養生主》', '《莊子·秋水》裡，井蛙向東海之鱉誇耀牠的井。', '1'),
+('“唐宋八大家”中唐代有幾位？', '一位|兩位|三位', '唐代有韓愈、柳宗元兩位，其餘六位是宋人。', '2');
+
 -- gm_hsjl 第一關（hsjl1）的獎勵：code 與 name 與簡體庫相同
 INSERT INTO cygs_tb VALUES ('cygs_画龙点睛', '画龙点睛', '南朝畫家張僧繇在金陵安樂寺的牆上畫了四條龍，都沒有畫眼睛。<br>有人不信，他便給其中兩條點上眼睛，頃刻間雷電大作，兩條龍破壁飛去。');
 INSERT INTO goods_tb VALUES ('goods_丹青', '丹青', '丹砂和青雘，古代繪畫常用的兩種顏料，後來也用來指繪畫。');
