@@ -77,3 +77,7 @@ INSERT INTO cygs_tb VALUES
 ('cygs_骑虎难下', '骑虎难下', '東晉時蘇峻叛亂，溫嶠勸陶侃出兵，說如今的形勢就像騎在猛獸背上，怎麼能半路下來呢？<br>陶侃聽從，終於平定了叛亂。');
 INSERT INTO goods_tb VALUES
 ('goods_虎符', '虎符', '古代調兵用的憑證，銅鑄成虎形，剖為兩半，朝廷和將領各執一半，兩半合上才能發兵。');
+
+-- gm_hsjl 第一關（hsjl1）的獎勵：code 與 name 與簡體庫相同
+INSERT INTO cygs_tb VALUES ('cygs_画龙点睛', '画龙点睛', '南朝畫家張僧繇在金陵安樂寺的牆上畫了四條龍，都沒有畫眼睛。<br>有人不信，他便給其中兩條點上眼睛，頃刻間雷電大作，兩條龍破壁飛去。');
+INSERT INTO goods_tb VALUES ('goods_丹青', '丹青', '丹砂和青雘，古代繪畫常用的兩種顏料，後來也用來指繪畫。');
