@@ -233,6 +233,7 @@ public class PPTests
         GM_PP gm = Load(mp: 5);
         Play.Wait(9.5f);
         Assert.Equal(100, Play.Get<Slider>("Canvas/TitlePanel/MPSlider").value);
+        Assert.Equal(new Vector3(0, 1500, 0), Play.Find("Canvas/FAIL_DLG").transform.localPosition);
         Play.Wait(3);
         Assert.Equal(Vector3.zero, Play.Find("Canvas/FAIL_DLG").transform.localPosition);
         Assert.True(Played("fail"));
