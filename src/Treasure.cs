@@ -119,15 +119,15 @@ public class Treasure : MonoBehaviour
 
         if (SceneManager.GetActiveScene().name == "gm_pd")
         {
-            GameObject.Find("Canvas").SendMessage("removeTreasure", gameObject);
+            GameObject.Find("Canvas").GetComponent<GM_PD>().removeTreasure(gameObject);
         }
         else if (SceneManager.GetActiveScene().name == "gm_lx")
         {
-            GameObject.Find("Canvas").SendMessage("removeTreasure", gameObject);
+            GameObject.Find("Canvas").GetComponent<GM_LX>().removeTreasure(gameObject);
         }
         else if (SceneManager.GetActiveScene().name == "gm_hsjl")
         {
-            GameObject.Find("Canvas").SendMessage("removeTreasure", gameObject);
+            GameObject.Find("Canvas").GetComponent<GM_HSJL>().removeTreasure(gameObject);
         }
     }
 
@@ -167,11 +167,11 @@ public class Treasure : MonoBehaviour
 
         if (SceneManager.GetActiveScene().name == "gm_pd")
         {
-            GameObject.Find("Canvas").SendMessage("removeTreasure", gameObject);
+            GameObject.Find("Canvas").GetComponent<GM_PD>().removeTreasure(gameObject);
         }
         else if (SceneManager.GetActiveScene().name == "gm_lx")
         {
-            GameObject.Find("Canvas").SendMessage("removeTreasure", gameObject);
+            GameObject.Find("Canvas").GetComponent<GM_LX>().removeTreasure(gameObject);
         }
     }
 }
