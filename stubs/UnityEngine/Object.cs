@@ -146,13 +146,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void SendMessage(string method) => SendMessage(method, null);
-        public void SendMessage(string method, object arg)
-        {
-            foreach (Component c in m_components.ToArray())
-                if (c is MonoBehaviour mb) Engine.CallMessage(mb, method, arg);
-        }
-
         // A path starts at an active root and walks down like Transform.Find; a bare name searches
         // every active object. What does not exist yet is created as blank active objects.
         public static GameObject Find(string name) => Engine.FindOrCreate(name);
@@ -171,8 +164,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string method) => m_gameObject.SendMessage(method);
-        public void SendMessage(string method, object arg) => m_gameObject.SendMessage(method, arg);
     }
 
     public class Behaviour : Component

@@ -28,7 +28,7 @@ public class JLTests
     // option's own character, any gap for the wildcard), then lets the shot fly.
     static void Shoot(GM_JL gm, BoxOpt opt = null, string at = null)
     {
-        opt?.SendMessage("OnMouseDown");
+        if (opt != null) Engine.CallMessage(opt, "OnMouseDown", null);
         at = at ?? (gm.mSelectOpt.m_bWanYong ? Gaps(gm)[0].getTxt() : gm.mSelectOpt.getText());
         Input.Press(Gaps(gm).First(b => b.getTxt() == at).getPosition());
         Engine.Frame();
