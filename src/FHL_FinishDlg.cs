@@ -64,7 +64,7 @@ public class FHL_FinishDlg : MonoBehaviour {
         initPrize(prize_code);
 
         List<string> prize_list = new List<string>();
-        prize_list.Add(prize_code);
+        if (!string.IsNullOrEmpty(prize_code)) prize_list.Add(prize_code);
 
         // Percentage of health left, truncated toward zero, and also the coin payout. Example: 7
         // of 20 left gives (7/20)*100 = 35 coins and "35%". Depends on allLife being nonzero.
@@ -82,8 +82,7 @@ public class FHL_FinishDlg : MonoBehaviour {
         	prize_knum = 2;
         }
         UserData.addKnum(prize_knum);
-        // The same one-item list goes in both prize arguments, and it holds the empty code too
-        // when nothing was found.
+        // The same list goes in both prize arguments; it is empty when nothing was found.
         UserData.savePrize(prize_list,prize_list,UserData.g_currChapter,UserData.g_currLevel);
         // Runs after the payout and saving, so the rewards are recorded whether or not the next
         // level opens.

@@ -97,7 +97,7 @@ public class GM_FHL : MonoBehaviour
         enemy.transform.localScale = Vector3.one;
         enemy.transform.localPosition = pos;
 
-        enemy.GetComponent<FHL_enemy>().initPara(eType,speed,blood,ap,startTime);
+        enemy.GetComponent<FHL_enemy>().initPara(eType,ap,0,blood,speed);
 
         // This counter doubles as the index of the next enemyList entry, and checkFinish compares
         // it with the list length.
