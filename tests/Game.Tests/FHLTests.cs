@@ -15,7 +15,7 @@ public class FHLTests
     const string Role = "Canvas/top_panel/role";
 
     // Level 3 of chapter 1 (fhl1) as SelectLevel starts it, with levels 1 and 2 won. Seed 113
-    // shuffles the token types to 一 normal, 心 ice, 天 through, 人 defense.
+    // shuffles the token types to 舟 normal, 兔 ice, 兵 through, 求 defense.
     static GM_FHL Enter(bool story = false, bool newPlayer = true)
     {
         if (newPlayer) { Play.NewPlayer(); Play.Scene(); }
@@ -64,18 +64,18 @@ public class FHLTests
         Engine.Frame();
         TokenTypes();
         Assert.NotNull(Play.Find("Canvas/CLOUD_DLG(Clone)"));
-        Assert.Equal("一", Play.Text(Panel + "lingPai1/Text"));
+        Assert.Equal("舟", Play.Text(Panel + "lingPai1/Text"));
 
-        Say("一箭双雕");
-        Assert.Equal(new[] { "一箭双雕" }, Answers(1));
+        Say("破釜沉舟");
+        Assert.Equal(new[] { "破釜沉舟" }, Answers(1));
         Hit(Bullets().Last(), Daoke);
-        Say("心花怒放");
+        Say("守株待兔");
         Hit(Bullets().Last(), Daoke);
         Assert.Null(Play.Find(Daoke));
         Play.Wait(1);
-        Say("天长地久");
+        Say("纸上谈兵");
         Hit(Bullets().Last(), Arrow);
-        Say("天衣无缝");
+        Say("刻舟求剑", 7);
         Hit(Bullets().Last(), Arrow);
         Play.Wait(3);
 
@@ -89,7 +89,7 @@ public class FHLTests
         dlg.OnRoleBtn();
         Assert.Equal("3", Play.Text("Canvas/roleWindow/rect/info/knum"));
         dlg.showFinishCYList();
-        Assert.Equal("天衣无缝", Play.Text("Canvas/RelatedCYList_DLG/rect/list/item3/Text"));
+        Assert.Equal("刻舟求剑", Play.Text("Canvas/RelatedCYList_DLG/rect/list/item3/Text"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -97,24 +97,24 @@ public class FHLTests
     public void AnswersNeedATokenTheLibraryAndNoRepeatAndFeedEveryTokenTheyHold()
     {
         Enter();
-        Say("守株待兔");
-        Say("一二三四");
+        Say("井底之蛙");
+        Say("舟舟舟舟");
         Assert.Empty(Answers(1));
         Assert.True(Play.Get<Button>(Panel + "submit_btn").interactable);
 
-        Say("一心一意", 7);
-        Assert.Equal(new[] { "一心一意", "一心一意" }, Answers(1).Concat(Answers(2)));
-        Say("一心一意", 0);
+        Say("刻舟求剑", 7);
+        Assert.Equal(new[] { "刻舟求剑", "刻舟求剑" }, Answers(1).Concat(Answers(4)));
+        Assert.Equal("你的防御能力提高1点，现在是1", Play.Text("Canvas/title_panel/tipTxt"));
+        Say("刻舟求剑", 0);
         Assert.Equal("这个成语之前已经输入。", Play.Find("Canvas/toastPanel").GetComponentsInChildren<ToastHandler>().Last().m_str);
         Play.Wait(4);
         Assert.Single(Answers(1));
 
-        // The third answer of a token doubles its strength: 3 x 2 = 6.
-        Say("一箭双雕");
-        Say("一鸣惊人", 7);
-        Assert.Equal(new float[] { 1, 1, 2, 6 }, Bullets().Select(b => b.m_powerNum));
-        Assert.Equal(FHL_Bullet.BulletType.TYPE_ICE, Bullets()[1].m_type);
-        Assert.Equal("你的防御能力提高1点，现在是1", Play.Text("Canvas/title_panel/tipTxt"));
+        // A bullet's strength is the number of answers its token holds.
+        Say("破釜沉舟");
+        Say("守株待兔");
+        Assert.Equal(new float[] { 1, 2, 1 }, Bullets().Select(b => b.m_powerNum));
+        Assert.Equal(FHL_Bullet.BulletType.TYPE_ICE, Bullets()[2].m_type);
         Assert.Empty(Engine.Errors);
     }
 
@@ -125,7 +125,7 @@ public class FHLTests
         FHL_enemy daoke = Play.Get<FHL_enemy>(Daoke);
         // The entry "daoke,40,2,5,0" is type, speed, blood, attack, start time.
         Assert.Equal((5f, 0f, 2f, 40f), (daoke.m_attackHurt, daoke.m_defenseNum, daoke.m_allLifeNum, daoke.m_moveSpeed));
-        Say("心花怒放");
+        Say("守株待兔");
         Engine.CallMessage(daoke, "setStatus", 1);
         Assert.Equal(new Vector2(-40, 0), daoke.GetComponent<Rigidbody2D>().velocity);
         Hit(Bullets().Last(), Daoke);
@@ -144,13 +144,13 @@ public class FHLTests
         Engine.CallMessage(daoke, "handleAttackEnd", null);
         Assert.Equal(15f, Play.Get<FHL_Role>(Role).m_currlifeNum);
 
-        Say("人杰地灵");
+        Say("刻舟求剑", 7);
         Engine.CallMessage(daoke, "handleAttackEnd", null);
         Assert.Equal(11f, Play.Get<FHL_Role>(Role).m_currlifeNum);
 
-        Say("天长地久");
+        Say("纸上谈兵");
         Hit(Bullets().Last(), Daoke);
-        Assert.Single(Bullets());
+        Assert.Equal(FHL_Bullet.BulletType.TYPE_THROUGH, Bullets().Last().m_type);
         Play.Wait(1);
         Engine.CallMessage(Play.Get<FHL_enemy>(Arrow), "handleAttackBegin", null);
         Hit(Bullets("enemy_bullet_chui(Clone)").Single(), Role);
@@ -204,7 +204,7 @@ public class FHLTests
         Assert.Equal(15f, role.m_currlifeNum);
 
         gm.onTipClick();
-        Assert.Equal("一心一意", Play.Text("Canvas/toastPanel/fu(Clone)/text"));
+        Assert.Equal("守株待兔", Play.Text("Canvas/toastPanel/fu(Clone)/text"));
         gm.onTipClick();
         Assert.Equal((0, "0"), (PlayerPrefs.GetInt("fu_num", 9), Play.Text("Canvas/title_panel/fuBtn/Text")));
         gm.onTipClick();
@@ -223,12 +223,15 @@ public class FHLTests
         Enter();
         UserData.savePrize(new List<string> { "goods_令牌" }, new List<string> { "goods_令牌" }, 1, 3);
         Enter(newPlayer: false);
-        Say("一心一意", 7);
-        Hit(Bullets()[0], Daoke);
-        Hit(Bullets()[0], Daoke);
+        Say("刻舟求剑", 7);
+        Say("破釜沉舟");
+        Say("守株待兔");
+        FHL_Bullet[] b = Bullets();
+        Hit(b[0], Daoke);
+        Hit(b[2], Daoke);
         Play.Wait(1);
-        Say("一箭双雕");
-        Say("一鸣惊人", 7);
+        Say("纸上谈兵");
+        Hit(b[1], Arrow);
         Hit(Bullets().Last(), Arrow);
         Play.Wait(3);
         Assert.Equal("很遗憾，什么东西也没有发现。。。", Play.Text("Canvas/FINISH_DLG/prize_show/Text"));
