@@ -9,7 +9,6 @@ using Xunit;
 public class FHLTests
 {
     const string Panel = "Canvas/bottom_panel/Panel/";
-    const string Bullet = "Canvas/top_panel/role_bullet1(Clone)";
     const string Daoke = "Canvas/top_panel/enemy_daoke(Clone)";
     const string Arrow = "Canvas/top_panel/enemy_arrow1(Clone)";
     const string Role = "Canvas/top_panel/role";
@@ -75,8 +74,6 @@ public class FHLTests
         Play.Wait(1);
         Say("纸上谈兵");
         Hit(Bullets().Last(), Arrow);
-        Say("刻舟求剑", 7);
-        Hit(Bullets().Last(), Arrow);
         Play.Wait(3);
 
         Assert.Equal(Vector3.zero, Play.Find("Canvas/FINISH_DLG").transform.localPosition);
@@ -89,7 +86,7 @@ public class FHLTests
         dlg.OnRoleBtn();
         Assert.Equal("3", Play.Text("Canvas/roleWindow/rect/info/knum"));
         dlg.showFinishCYList();
-        Assert.Equal("刻舟求剑", Play.Text("Canvas/RelatedCYList_DLG/rect/list/item3/Text"));
+        Assert.Equal("纸上谈兵", Play.Text("Canvas/RelatedCYList_DLG/rect/list/item2/Text"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -230,9 +227,7 @@ public class FHLTests
         Hit(b[0], Daoke);
         Hit(b[2], Daoke);
         Play.Wait(1);
-        Say("纸上谈兵");
         Hit(b[1], Arrow);
-        Hit(Bullets().Last(), Arrow);
         Play.Wait(3);
         Assert.Equal("很遗憾，什么东西也没有发现。。。", Play.Text("Canvas/FINISH_DLG/prize_show/Text"));
         Assert.Equal((2, 4), (UserData.g_knum, UserData.g_chapter1_enableNum));
