@@ -78,6 +78,10 @@ INSERT INTO cygs_tb VALUES
 INSERT INTO goods_tb VALUES
 ('goods_虎符', '虎符', '古代调兵用的凭证，铜铸成虎形，剖为两半，朝廷和将领各执一半，两半合上才能发兵。');
 
+-- gm_hsjl 第一关（hsjl1）的奖励
+INSERT INTO cygs_tb VALUES ('cygs_画龙点睛', '画龙点睛', '南朝画家张僧繇在金陵安乐寺的墙上画了四条龙，都没有画眼睛。<br>有人不信，他便给其中两条点上眼睛，顷刻间雷电大作，两条龙破壁飞去。');
+INSERT INTO goods_tb VALUES ('goods_丹青', '丹青', '丹砂和青雘，古代绘画常用的两种颜料，后来也用来指绘画。');
+
 -- FHL 第一关（fhl1）的奖励
 INSERT INTO goods_tb VALUES
 ('goods_令牌', '令牌', '古时传达命令用的牌子，见牌如见人，持牌的人可以调遣兵马。');
