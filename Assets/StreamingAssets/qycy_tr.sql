@@ -81,3 +81,7 @@ INSERT INTO goods_tb VALUES
 -- gm_hsjl 第一關（hsjl1）的獎勵：code 與 name 與簡體庫相同
 INSERT INTO cygs_tb VALUES ('cygs_画龙点睛', '画龙点睛', '南朝畫家張僧繇在金陵安樂寺的牆上畫了四條龍，都沒有畫眼睛。<br>有人不信，他便給其中兩條點上眼睛，頃刻間雷電大作，兩條龍破壁飛去。');
 INSERT INTO goods_tb VALUES ('goods_丹青', '丹青', '丹砂和青雘，古代繪畫常用的兩種顏料，後來也用來指繪畫。');
+
+-- FHL 第一關（fhl1）的獎勵
+INSERT INTO goods_tb VALUES
+('goods_令牌', '令牌', '古時傳達命令用的牌子，見牌如見人，持牌的人可以調遣兵馬。');
