@@ -82,6 +82,10 @@ INSERT INTO goods_tb VALUES
 INSERT INTO cygs_tb VALUES ('cygs_画龙点睛', '画龙点睛', '南朝画家张僧繇在金陵安乐寺的墙上画了四条龙，都没有画眼睛。<br>有人不信，他便给其中两条点上眼睛，顷刻间雷电大作，两条龙破壁飞去。');
 INSERT INTO goods_tb VALUES ('goods_丹青', '丹青', '丹砂和青雘，古代绘画常用的两种颜料，后来也用来指绘画。');
 
+-- FHL 第一关（fhl1）的奖励
+INSERT INTO goods_tb VALUES
+('goods_令牌', '令牌', '古时传达命令用的牌子，见牌如见人，持牌的人可以调遣兵马。');
+
 -- 拼句 pp1 的宝物
 INSERT INTO book_tb VALUES
 ('book_战国策', '战国策', '相关成语：亡羊补牢、画蛇添足、狐假虎威', '西汉刘向编订，记载战国时期谋臣策士游说各国的言论和事迹。');

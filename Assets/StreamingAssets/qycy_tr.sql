@@ -82,6 +82,10 @@ INSERT INTO goods_tb VALUES
 INSERT INTO cygs_tb VALUES ('cygs_画龙点睛', '画龙点睛', '南朝畫家張僧繇在金陵安樂寺的牆上畫了四條龍，都沒有畫眼睛。<br>有人不信，他便給其中兩條點上眼睛，頃刻間雷電大作，兩條龍破壁飛去。');
 INSERT INTO goods_tb VALUES ('goods_丹青', '丹青', '丹砂和青雘，古代繪畫常用的兩種顏料，後來也用來指繪畫。');
 
+-- FHL 第一關（fhl1）的獎勵
+INSERT INTO goods_tb VALUES
+('goods_令牌', '令牌', '古時傳達命令用的牌子，見牌如見人，持牌的人可以調遣兵馬。');
+
 -- 拼句 pp1 的寶物
 INSERT INTO book_tb VALUES
 ('book_战国策', '战国策', '相關成語：亡羊補牢、畫蛇添足、狐假虎威', '西漢劉向編訂，記載戰國時期謀臣策士遊說各國的言論和事跡。');
