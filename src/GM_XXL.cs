@@ -673,7 +673,7 @@ public class GM_XXL : MonoBehaviour
     {
         string taskImg = "";
         int num = 0;
-        if (m_task.m_taskType == Task.TASK_TYPE.RELATE)
+        if (m_task.m_taskType == Task.TASK_TYPE.RELATED)
         {
             taskImg = "task_type_relate";
             num = m_task.m_relatedCYList.Count - m_task.m_finishCYList.Count;
@@ -720,7 +720,7 @@ public class GM_XXL : MonoBehaviour
 
         Text taskText = GameObject.Find("Canvas/Image/top_panel/task_btn/task_detail/Text").GetComponent<Text>();
         
-        if (m_task.m_taskType == Task.TASK_TYPE.RELATE)
+        if (m_task.m_taskType == Task.TASK_TYPE.RELATED)
         {            
             int num = m_task.m_relatedCYList.Count - m_task.m_finishCYList.Count;
             numText.text = num.ToString();
@@ -1264,7 +1264,7 @@ public class GM_XXL : MonoBehaviour
     {
         List<ReuseScroller.DicViewItemData> detailList = new List<ReuseScroller.DicViewItemData>();
 
-        if (m_task.m_taskType == Task.TASK_TYPE.RELATE)
+        if (m_task.m_taskType == Task.TASK_TYPE.RELATED)
         {
             for (int i = 0; i < m_currChengyuList.Count; i++)
             {
@@ -1328,7 +1328,7 @@ public class GM_XXL : MonoBehaviour
     {
         List<ReuseScroller.DicViewItemData> detailList = new List<ReuseScroller.DicViewItemData>();
 
-        if (m_task.m_taskType == Task.TASK_TYPE.RELATE)
+        if (m_task.m_taskType == Task.TASK_TYPE.RELATED)
         {
             for (int i = 0; i < m_currChengyuList.Count; i++)
             {

@@ -117,7 +117,7 @@ public class XXL_FinishDlg : MonoBehaviour {
     /// A failure shows text and music only: no rewards, no save, no unlock.
     /// </summary>
     public void initForFail() {        
-        GameObject.Find("Canvas/FINISH_DLG/prize_show/Text").GetComponent<Text>().text = "<color=#2680F1>叶公</color>一脸鄙夷的看着你，你恨不得钻到地缝里去。。。继续努力吧。";
+        GameObject.Find("Canvas/FAIL_DLG/prize_show/Text").GetComponent<Text>().text = "<color=#2680F1>叶公</color>一脸鄙夷的看着你，你恨不得钻到地缝里去。。。继续努力吧。";
         Global.g_playBGMusic("finish_bg", 1f);
     }
 

@@ -267,6 +267,7 @@ namespace UnityEngine
         public void SetTrigger(string name) { }
         public void SetBool(string name, bool value) => ints[name] = value ? 1 : 0;
         public void Play(string state) { }
+        public void Play(string state, int layer, float normalizedTime) { }
     }
 
     public class ParticleSystem : Component
