@@ -1,6 +1,7 @@
 // The host's part: loads the first scene of Assets/scenes.json, then reads one command a line
 // from standard input and runs frames between commands as the engine would.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -127,7 +128,10 @@ public static class Program
         string scripts = string.Join(",", go.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name).Where(n => n != "Text" && n != "Image"));
         string text = go.GetComponents<InputField>().Select(i => i.text).Concat(go.GetComponents<Text>().Select(x => x.text))
             .Concat(go.GetComponents<TextMesh>().Select(x => x.text)).FirstOrDefault();
-        Console.WriteLine(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " [off]")
+        // Clones sharing a name are numbered as PATH takes them: name#N.
+        var same = t.parent == null ? new List<Transform> { t } : t.parent.Cast<Transform>().Where(c => c.gameObject.name == go.name).ToList();
+        string nth = same.Count > 1 ? "#" + (same.IndexOf(t) + 1) : "";
+        Console.WriteLine(new string(' ', depth * 2) + go.name + nth + (go.activeSelf ? "" : " [off]")
                           + (scripts == "" ? "" : " {" + scripts + "}") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\""));
         foreach (Transform c in t) Print(c, depth + 1);
     }

@@ -819,7 +819,7 @@ public class GM_XXL : MonoBehaviour
         GameObject fouth = null;
         for (int i = 0; i < m_boxList.Count; i++)
         {
-            Box b = m_boxList[i].GetComponentInChildren<Box>();
+            Box b = m_boxList[i].GetComponentInChildren<Box>(true);
             if (b.bIsCyBox())
             {
                 if (b.m_state != Box.BoxState.State_FINISH)
