@@ -18,7 +18,7 @@ public static class Program
   call PATH METHOD [ARG...]          invoke a method on the object's component that has it
   press X Y | move X Y | release X Y mouse button 0 at a screen point
   key NAME                           a key down for one frame (Escape, Return)
-  show [PATH]                        print the object tree with active flags and texts
+  show [PATH]                        print the object tree with active flags, texts and screen points
   set PATH TEXT                      type into an input field
   scene NAME                         load a scene";
 
@@ -132,7 +132,8 @@ public static class Program
         var same = t.parent == null ? new List<Transform> { t } : t.parent.Cast<Transform>().Where(c => c.gameObject.name == go.name).ToList();
         string nth = same.Count > 1 ? "#" + (same.IndexOf(t) + 1) : "";
         Console.WriteLine(new string(' ', depth * 2) + go.name + nth + (go.activeSelf ? "" : " [off]")
-                          + (scripts == "" ? "" : " {" + scripts + "}") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\""));
+                          + (scripts == "" ? "" : " {" + scripts + "}") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\"")
+                          + (t.position == Vector3.zero ? "" : $" @{t.position.x:F0},{t.position.y:F0}"));
         foreach (Transform c in t) Print(c, depth + 1);
     }
 }

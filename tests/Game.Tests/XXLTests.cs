@@ -77,7 +77,7 @@ public class XXLTests
         Assert.Equal("你已经收集齐全部的【宝贝】", Play.Text(Finish + "/prize_show/memo"));
         Assert.Equal("学识+2", Play.Text(Finish + "/prize_show/prizeText"));
         Assert.Equal(2, Play.Find(Finish + "/prize_show").GetComponentsInChildren<PrizeItem>().Length);
-        Assert.True(UserDBHandler.bFinishInPrizeTB("goods_玉佩") && UserDBHandler.bFinishInPrizeTB("book_孟子"));
+        Assert.True(UserDBHandler.bFinishInPrizeTB("goods_画卷") && UserDBHandler.bFinishInPrizeTB("cygs_叶公好龙"));
         Assert.Equal(3, PlayerPrefs.GetInt("chapter1_enableNum"));
 
         Play.Get<XXL_FinishDlg>(Finish).OnRoleBtn();
@@ -95,7 +95,7 @@ public class XXLTests
     {
         Play.NewPlayer();
         Play.Scene();
-        var prizes = new List<string> { "goods_玉佩", "book_孟子" };
+        var prizes = new List<string> { "goods_画卷", "cygs_叶公好龙" };
         UserDBHandler.savePrizes(prizes, prizes, 1, 2);
         GM_XXL gm = Replay(false);
         Assert.DoesNotContain(Boxes(), b => b.m_type == Box.BoxType.TYPE_TREASURE);
@@ -113,7 +113,7 @@ public class XXLTests
         Assert.Equal("你成功收集了所要求的成语精灵，脸上露出得意的神色。", Play.Text(Finish + "/prize_show/Text"));
         Assert.Equal("", Play.Text(Finish + "/prize_show/prizeText"));
         Assert.Equal(2, UserData.g_knum);
-        Assert.True(UserDBHandler.bFinishInPrizeTB("goods_玉佩"));
+        Assert.True(UserDBHandler.bFinishInPrizeTB("goods_画卷"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -172,7 +172,7 @@ public class XXLTests
         Assert.Equal("<color=#2680F1>叶公</color>一脸鄙夷的看着你，你恨不得钻到地缝里去。。。继续努力吧。", Play.Text(Fail + "/prize_show/Text"));
         Assert.Null(Play.Find(Finish + "/prize_show"));
         Assert.Equal((100, 1, 1), (UserData.g_money, UserData.g_knum, UserData.g_chapter1_enableNum));
-        Assert.False(UserDBHandler.bExistInPrizeTB("goods_玉佩"));
+        Assert.False(UserDBHandler.bExistInPrizeTB("goods_画卷"));
 
         Input.Key(KeyCode.Escape);
         Engine.RunFrames(2);
