@@ -19,6 +19,7 @@ public static class Program
   press X Y | move X Y | release X Y mouse button 0 at a screen point
   key NAME                           a key down for one frame (Escape, Return)
   show [PATH]                        print the object tree with active flags, texts and screen points
+                                     (clones sharing a name show as name#N; a PATH may use that form)
   set PATH TEXT                      type into an input field
   scene NAME                         load a scene";
 
