@@ -19,9 +19,9 @@ public static class Program
   press X Y | move X Y | release X Y mouse button 0 at a screen point
   key NAME                           a key down for one frame (Escape, Return)
   show [PATH]                        print the object tree with active flags, texts and screen points
-                                     (clones sharing a name show as name#N; a PATH may use that form)
   set PATH TEXT                      type into an input field
-  scene NAME                         load a scene";
+  scene NAME                         load a scene
+PATH: a/b/c from a root; name#N is the N-th child named name (clones all are X(Clone))";
 
     public static int Main(string[] args)
     {
