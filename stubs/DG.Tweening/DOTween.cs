@@ -46,11 +46,9 @@ namespace DG.Tweening
             killed = true;
         }
         public bool IsActive() => !killed;
-        public bool IsPlaying() => !killed && !paused && !completed;
         public void Pause() => paused = true;
         public void Play() => paused = false;
         public void Restart() { elapsed = 0; completed = false; paused = false; killed = false; Goto(0); TweenManager.Add(this); }
-        public void Complete() => Kill(true);
         public int Loops() => loops;
     }
 
@@ -96,7 +94,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t) { return Insert(duration, t); }
         public Sequence Join(Tween t) { return Insert(m_lastStart, t); }
-        public Sequence AppendInterval(float interval) { duration += interval; return this; }
         public Sequence Insert(float at, Tween t)
         {
             t.inSequence = true;

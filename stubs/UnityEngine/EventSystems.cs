@@ -6,7 +6,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public Vector2 delta;
         public Vector2 pressPosition;
         public Camera pressEventCamera;
         public PointerEventData() { }

@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object obj) => Engine.KeepOnLoad(obj);
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -187,7 +186,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => m_enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -209,7 +207,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine c) => Engine.StopCoroutine(this, c, null);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, null, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutine(this, null, null);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -249,7 +246,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => Math.Abs(b) < 1e-6f ? a : a / b;
 
-        public int GetSiblingIndex() => m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
@@ -288,7 +284,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public void Translate(Vector3 v) => position += rotation * v;
         public void Rotate(Vector3 euler) => m_localRotation = m_localRotation * Quaternion.Euler(euler);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
     }

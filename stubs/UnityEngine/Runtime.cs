@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public static float deltaTime = Engine.FrameTime;
         public static float time;
-        public static float timeScale = 1f;
         public static int frameCount;
     }
 
@@ -42,7 +41,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.WriteLine(message);
     }
 
@@ -110,7 +108,6 @@ namespace UnityEngine
             Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : def;
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteAll()
         {
             Values.Clear();
@@ -199,7 +196,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main => GameObject.Find("Main Camera").GetComponent<Camera>();
-        public float orthographicSize = 5f;
         public Vector3 WorldToScreenPoint(Vector3 p) => p;
         public Vector3 ScreenToWorldPoint(Vector3 p) => p;
     }
@@ -225,7 +221,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool mute;
         public bool isPlaying { get; private set; }
         /// <summary>Names of the clips played, in order (no sound device).</summary>
         public readonly List<string> played = new List<string>();
@@ -249,8 +244,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1f;
-        public bool isKinematic;
         public bool simulated = true;
     }
 
@@ -264,8 +257,6 @@ namespace UnityEngine
         public float speed = 1f;
         public void SetInteger(string name, int value) => ints[name] = value;
         public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) => ints[name] = value ? 1 : 0;
         public void Play(string state) { }
         public void Play(string state, int layer, float normalizedTime) { }
     }
@@ -289,7 +280,6 @@ namespace UnityEngine
         public T GetStatic<T>(string field) => default(T);
         public void Call(string method, params object[] args) { }
         public T Call<T>(string method, params object[] args) => default(T);
-        public void CallStatic(string method, params object[] args) { }
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
