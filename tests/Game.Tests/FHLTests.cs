@@ -179,8 +179,7 @@ public class FHLTests
             Assert.Equal((money, knum), (PlayerPrefs.GetInt("role_money"), PlayerPrefs.GetInt("role_knum")));
         }
 
-        Input.Key(KeyCode.Escape);
-        Engine.RunFrames(2);
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

@@ -199,9 +199,7 @@ public class HSJLTests
         Assert.Null(Play.Find("Canvas/StoryDLG(Clone)"));
         Assert.Equal(4, Play.Find("Canvas/opt_panel").GetComponentsInChildren<HSJL_OptBox>().Length);
 
-        Input.Key(KeyCode.Escape);
-        Engine.Frame();
-        Engine.Frame();
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

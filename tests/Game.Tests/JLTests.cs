@@ -179,9 +179,7 @@ public class JLTests
             Assert.True(Play.Find("GameManager").activeSelf);
         }
 
-        Input.Key(KeyCode.Escape);
-        Engine.Frame();
-        Engine.Frame();
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

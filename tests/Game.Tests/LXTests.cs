@@ -201,9 +201,7 @@ public class LXTests
         Assert.Null(Play.Find("Canvas/StoryDLG(Clone)"));
         Assert.Equal(10, Leaves().Count);
 
-        Input.Key(KeyCode.Escape);
-        Engine.Frame();
-        Engine.Frame();
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

@@ -96,8 +96,7 @@ public class PDTests
         Assert.DoesNotContain(Engine.AllObjects(true), go => go.name == "Treasure(Clone)");
         Assert.Equal(3, Play.Find("Canvas/timu_panel/left_container").transform.childCount);
 
-        Input.Key(KeyCode.Escape);
-        Engine.RunFrames(2);
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

@@ -254,8 +254,7 @@ public class PPTests
             Assert.Equal(22, Play.Get<GM_PP>("Canvas").m_cellList.Count);
         }
 
-        Input.Key(KeyCode.Escape);
-        Engine.RunFrames(2);
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

@@ -42,5 +42,12 @@ public static class Play
 
     public static string Text(string path) => Get<UnityEngine.UI.Text>(path).text;
 
+    /// <summary>Presses Escape for a frame and lets a requested scene load.</summary>
+    public static void Escape()
+    {
+        Input.Key(KeyCode.Escape);
+        Engine.RunFrames(2);
+    }
+
     public static void Wait(float seconds) => Engine.RunFrames((int)Math.Ceiling(seconds / Engine.FrameTime));
 }

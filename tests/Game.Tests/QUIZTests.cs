@@ -205,8 +205,7 @@ public class QUIZTests
         Assert.Equal((49, 0), (UserData.g_money, UserData.g_knum));
         Assert.Equal("比喻见识狭小的成语是？", Question());
 
-        Input.Key(KeyCode.Escape);
-        Engine.RunFrames(2);
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

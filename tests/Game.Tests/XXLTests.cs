@@ -174,8 +174,7 @@ public class XXLTests
         Assert.Equal((100, 1, 1), (UserData.g_money, UserData.g_knum, UserData.g_chapter1_enableNum));
         Assert.False(UserDBHandler.bExistInPrizeTB("goods_画卷"));
 
-        Input.Key(KeyCode.Escape);
-        Engine.RunFrames(2);
+        Play.Escape();
         Assert.Equal("SelectLevel", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }
