@@ -45,6 +45,7 @@ PATH: a/b/c from a root; name#N is the N-th child named name (clones all are X(C
     static void Run(string line)
     {
         string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (w[0] == "call" || w[0] == "set") Engine.StartPending();
         switch (w[0])
         {
             case "frames": Engine.RunFrames(int.Parse(w[1])); break;
@@ -134,7 +135,7 @@ PATH: a/b/c from a root; name#N is the N-th child named name (clones all are X(C
         string nth = same.Count > 1 ? "#" + (same.IndexOf(t) + 1) : "";
         Console.WriteLine(new string(' ', depth * 2) + go.name + nth + (go.activeSelf ? "" : " [off]")
                           + (scripts == "" ? "" : " {" + scripts + "}") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\"")
-                          + (t.position == Vector3.zero ? "" : $" @{t.position.x:F0},{t.position.y:F0}"));
+                          + (t.position == Vector3.zero ? "" : $" @{t.position.x:0.##},{t.position.y:0.##}"));
         foreach (Transform c in t) Print(c, depth + 1);
     }
 }
