@@ -88,8 +88,7 @@ public class GM_JL : MonoBehaviour
         }
         for (int i = 0; i < mOptBallList.Count; i++)
         {
-            if (i == 0)
-                mOptBallList[i].setMyActive(true);
+            mOptBallList[i].setMyActive(i == 0);
 
             mOptBallList[i].processIndex = 0;
             mOptBallList[i].UpdateBall();

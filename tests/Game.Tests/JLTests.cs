@@ -80,6 +80,9 @@ public class JLTests
         Assert.DoesNotContain(wrong, gm.mOptBallList);
         Play.Wait(1.5f);
         Assert.Contains(wrong, gm.mOptBallList);
+        Play.Wait(1);
+        Assert.Equal(gm.mOptBallList.Count, gm.mOptBallList.Select(o => o.transform.position).Distinct().Count());
+        Assert.Same(gm.mOptBallList[0], gm.mSelectOpt);
         Assert.Empty(GameHome.FireBallManager.GetActiveFireList());
 
         // The wildcard fills the first open gap (虎) with its own character; 虎's option is then spare.
