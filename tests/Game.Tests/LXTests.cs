@@ -135,6 +135,7 @@ public class LXTests
         Assert.Equal(cPos, c.transform.position);
         Assert.Equal(8, Leaves().Count);
 
+        Assert.Equal(new Vector3(0, 1500, 0), Play.Find("Canvas/FAIL_DLG").transform.localPosition);
         Link(b, cPos);
         Play.Wait(2);
         Assert.False(Life(1));

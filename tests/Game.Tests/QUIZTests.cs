@@ -105,6 +105,7 @@ public class QUIZTests
     public void AMissingTaskItemBlocksTheLevelWithTheDialogWhoseButtonsOpenTheRoleAndReturn()
     {
         Enter(story: true, taskWon: false);
+        Assert.Equal(Vector3.zero, Play.Find("Canvas/disableDLG").transform.localPosition);
         Assert.Equal(("虎符  ", "虎符  "), (Play.Text("Canvas/disableDLG/rect/dialog/need/Text"), Play.Text("Canvas/disableDLG/rect/dialog/finish/Text")));
         Assert.Equal("pic/story/sishu", Play.Get<Image>("Canvas/disableDLG/rect/des_pic").overrideSprite.name);
         Assert.Null(Play.Find("Canvas/StoryDLG(Clone)"));
@@ -124,6 +125,7 @@ public class QUIZTests
         Engine.Frame();
         Assert.Equal("比喻见识狭小的成语是？", Question());
         Assert.Null(Play.Find("Canvas/disableDLG/rect"));
+        Assert.Equal(new Vector3(0, 1500, 0), Play.Find("Canvas/disableDLG").transform.localPosition);
         Assert.Empty(Engine.Errors);
     }
 
@@ -136,6 +138,7 @@ public class QUIZTests
         Play.Get<QUIZ_OptBtn>(Ans + 3).handleClick();
         Assert.Equal(Color.gray, Colour(3));
         Assert.Equal(1, Lives());
+        Assert.Equal(new Vector3(0, 1500, 0), Play.Find("Canvas/FAIL_DLG").transform.localPosition);
         Play.Wait(0.5f);
         Assert.Equal(Color.white, Colour(3));
         Assert.Equal("比喻见识狭小的成语是？", Question());
@@ -149,6 +152,7 @@ public class QUIZTests
         float stopped = clock.value;
         Play.Wait(3);
         Assert.Equal(stopped, clock.value);
+        Assert.Equal(Vector3.zero, Play.Find("Canvas/FAIL_DLG").transform.localPosition);
         Assert.Null(Play.Find(Fin + "data_show"));
 
         // Time out: the clock fills and stops, play goes on, and the win pays 0%.
