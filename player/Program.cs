@@ -18,7 +18,7 @@ public static class Program
   call PATH METHOD [ARG...]          invoke a method on the object's component that has it
   press X Y | move X Y | release X Y mouse button 0 at a screen point
   key NAME                           a key down for one frame (Escape, Return)
-  show [PATH]                        print the object tree with active flags, texts and screen points
+  show [PATH]                        print the object tree with active flags, toggles, texts and screen points
   set PATH TEXT                      type into an input field
   scene NAME                         load a scene
 PATH: a/b/c from a root; name#N is the N-th child named name (clones all are X(Clone))";
@@ -133,7 +133,7 @@ PATH: a/b/c from a root; name#N is the N-th child named name (clones all are X(C
         // Clones sharing a name are numbered as PATH takes them: name#N.
         var same = t.parent == null ? new List<Transform> { t } : t.parent.Cast<Transform>().Where(c => c.gameObject.name == go.name).ToList();
         string nth = same.Count > 1 ? "#" + (same.IndexOf(t) + 1) : "";
-        Console.WriteLine(new string(' ', depth * 2) + go.name + nth + (go.activeSelf ? "" : " [off]")
+        Console.WriteLine(new string(' ', depth * 2) + go.name + nth + (go.activeSelf ? "" : " [off]") + (go.GetComponents<Toggle>().Any(x => x.isOn) ? " [on]" : "")
                           + (scripts == "" ? "" : " {" + scripts + "}") + (text == null ? "" : " \"" + text.Replace("\n", "\\n") + "\"")
                           + (t.position == Vector3.zero ? "" : $" @{t.position.x:0.##},{t.position.y:0.##}"));
         foreach (Transform c in t) Print(c, depth + 1);

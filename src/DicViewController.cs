@@ -16,9 +16,9 @@ namespace ReuseScroller
             Global.DestroyChildren(gameObject.transform);
             for (int i = 0; i < m_data.Count; i++)
             {
-                GameObject item = new GameObject("item" + i);
-                item.transform.SetParent(gameObject.transform, false);
-                item.AddComponent<DicViewCell>().UpdateContent(this, i);
+                GameObject item = Instantiate(Resources.Load("prefabs/DicViewCell") as GameObject, gameObject.transform, false);
+                item.name = "item" + i;
+                item.GetComponent<DicViewCell>().UpdateContent(this, i);
             }
         }
     }

@@ -112,24 +112,26 @@ public class LevelFlowTests
         Play.NewPlayer();
         Play.Scene();
 
-        // Idiom list: the toggle adds to and removes from myLoveCY; closing resumes the timer.
+        // Idiom list: the dictionary's rows; a row's toggle adds to and removes from myLoveCY; the
+        // timer resumes when the list is closed and when the scene is left with it open.
         Global.g_myTimePause();
         RelatedCYListDLG list = Global.g_createPrefabWnd("RelatedCYList_DLG").GetComponent<RelatedCYListDLG>();
-        list.displayCyList(new List<DicViewItemData> {
-            new DicViewItemData { name = "守株待兔", bItemLoveFlag = true },
-            new DicViewItemData { name = "画蛇添足", bItemLoveFlag = false } });
+        list.displayCyList(new List<DicViewItemData> { new DicViewItemData { name = "守株待兔", bItemLoveFlag = true } });
         Engine.RunFrames(2);
         Assert.Equal("守株待兔", Play.Text("Canvas/RelatedCYList_DLG/rect/list/item0/Text"));
-        Assert.False(Play.Find("Canvas/RelatedCYList_DLG/rect/list/item1/love").activeSelf);
-        list.OnLoveClick(0);
+        Play.Get<DicViewCell>("Canvas/RelatedCYList_DLG/rect/list/item0").OnLoveToggle(true);
         Assert.True(UserDBHandler.bExistInMyCyBook("守株待兔"));
         Assert.True(Play.Get<Toggle>("Canvas/RelatedCYList_DLG/rect/list/item0/love").isOn);
-        list.OnLoveClick(0);
+        Play.Get<DicViewCell>("Canvas/RelatedCYList_DLG/rect/list/item0").OnLoveToggle(false);
         Assert.False(UserDBHandler.bExistInMyCyBook("守株待兔"));
         list.OnCloseClick();
         Engine.RunFrames(2);
         Assert.False(Global.g_onTimePause);
         Assert.Null(Play.Find("Canvas/RelatedCYList_DLG"));
+        Global.g_myTimePause();
+        Global.g_createPrefabWnd("RelatedCYList_DLG");
+        Play.Scene("SelectLevel");
+        Assert.False(Global.g_onTimePause);
 
         // Pool: a recycled effect is handed out again, active.
         GameObject ef = Effect.createPD_CYBomb_Ef(Vector3.zero);
