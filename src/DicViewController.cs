@@ -14,9 +14,10 @@ namespace ReuseScroller
             m_data = data;
 
             Global.DestroyChildren(gameObject.transform);
+            GameObject cell = Resources.Load("prefabs/DicViewCell") as GameObject;
             for (int i = 0; i < m_data.Count; i++)
             {
-                GameObject item = Instantiate(Resources.Load("prefabs/DicViewCell") as GameObject, gameObject.transform, false);
+                GameObject item = Instantiate(cell, gameObject.transform, false);
                 item.name = "item" + i;
                 item.GetComponent<DicViewCell>().UpdateContent(this, i);
             }
