@@ -28,11 +28,11 @@ public class AlertWin : MonoBehaviour
 
     public void agree()
     {
-        // Destroy takes effect at the end of the frame, so the flag update and the permission
-        // coroutine still run here.
+        // Destroy takes effect at the end of the frame, so the flag update still runs here; the
+        // permission coroutine runs on the start screen, which outlives this alert.
         Destroy(this.gameObject);
         UserData.modifyFirstRunFlag();
-        StartCoroutine(Global.g_requestPermission());
+        GameObject.Find("Canvas").GetComponent<StartScene>().StartCoroutine(Global.g_requestPermission());
     }
 
     public void disagree()

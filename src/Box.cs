@@ -392,9 +392,9 @@ public class Box : MonoBehaviour
             transform.parent.transform.DOMove(bottleTarget.transform.position, 1.5f, false).OnComplete(()=> {
                 transform.parent.gameObject.SetActive(false);
             });
-            // The half-turn rotation is set to loop so the tile keeps spinning while it travels
-            // for 1.5 seconds.
-            transform.parent.transform.DORotate(new Vector3(0, 0, -180), 0.5f).Loops();
+            // The half-turn rotation loops three times, each turn on from the last, so the tile
+            // keeps spinning while it travels for 1.5 seconds.
+            transform.parent.transform.DORotate(new Vector3(0, 0, -180), 0.5f).SetLoops(3, LoopType.Incremental);
             transform.parent.transform.DOScale(0.4f, 1);
             // Moving the holder to the last sibling draws it above the other tiles, so its flight
             // is not hidden under neighbours.

@@ -23,6 +23,7 @@ public class DragBox : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
 
     GameObject m_lastStartCell;
     int m_putNum;
+    int m_oldStartPosIndex = -1;
 
 
     void Start()
@@ -37,7 +38,8 @@ public class DragBox : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
     {
         GM_PP tGM = GameObject.Find("Canvas").GetComponent<GM_PP>();
         // A placed tile frees its own cells before moving so that checkPosIsOk does not count them
-        // as filled.
+        // as filled; a snap-back puts it on them again.
+        m_oldStartPosIndex = m_startPosIndex;
         if (m_startPosIndex != -1)
         {
             int tLength = (int)m_type + 1;
@@ -162,6 +164,15 @@ public class DragBox : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
                 // Only a rejected cell triggers the snap-back; a drop over no cell leaves the tile
                 // where it was released.
                 gameObject.transform.position = m_oldPos;
+                if (m_oldStartPosIndex != -1)
+                {
+                    m_startPosIndex = m_oldStartPosIndex;
+                    for (int i = m_startPosIndex; i < m_startPosIndex + (int)m_type + 1; ++i)
+                    {
+                        string tStr = string.Format("Text{0}", (i - m_startPosIndex + 1));
+                        tGM.m_cellList[i].GetComponent<PP_Cell>().setFill(gameObject.transform.Find(tStr).GetComponent<Text>().text);
+                    }
+                }
             }
         }
 

@@ -71,8 +71,12 @@ public class FHL_enemy : MonoBehaviour {
         gameObject.GetComponent<Image>().color = Color.blue;
         gameObject.GetComponent<Animator>().speed = 0;
         GameObject.Find("Canvas").GetComponent<GM_FHL>().showMatter("敌人遭受冰冻法术");
-        // Saves the velocity before stopping so removeIce can restore it.
-        m_tmpSpeed = gameObject.GetComponent<Rigidbody2D>().velocity;
+        // Saves the velocity before stopping so removeIce can restore it; while already frozen the
+        // saved velocity is kept.
+        if (!IsInvoking("removeIce"))
+        {
+            m_tmpSpeed = gameObject.GetComponent<Rigidbody2D>().velocity;
+        }
         setMove(false);
         // A second freeze while frozen resets the timer instead of adding another thaw.
         CancelInvoke("removeIce");

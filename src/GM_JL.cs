@@ -984,15 +984,16 @@ public class GM_JL : MonoBehaviour
         GameObject ball= transform.Find("ef_ball_finish").gameObject;
         ball.transform.localPosition =GameHome.g_jlPath.GetPoint(m_ef_finish_ball_posIndex);
 
-        // curr counts the balls passed since the effect started. Every third ball triggers an
-        // idiom burst, showing the second idiom of a shared ball. Example: a start of 40.0 and a
-        // current position of 33.5 give curr = 6.
+        // curr counts the balls passed since the effect started. Every third ball ("jl_jl", where
+        // idioms share a ball) or every fourth ball triggers an idiom burst, showing the second
+        // idiom of a shared ball. Example: a start of 40.0 and a current position of 33.5 give
+        // curr = 6.
         int curr = Mathf.FloorToInt(mAllBallList[0].processIndex - m_ef_finish_ball_posIndex);
         if(curr >= mAllBallList.Count-1)
         {
             return;
         }
-        if(curr%3==0 && curr!=m_ef_finish_ball_currInt)
+        if(curr%(m_rawMapData.taskType == "jl_jl" ? 3 : 4)==0 && curr!=m_ef_finish_ball_currInt)
         {
             m_ef_finish_ball_currInt = curr;
             string txt = "";
@@ -1279,7 +1280,8 @@ public class GM_JL : MonoBehaviour
     }
     public void teaBtnClick()
     {
-        if(UserData.g_teaNum<=0)
+        // Refused once the last life is lost, since the fail dialog is already on its way.
+        if(UserData.g_teaNum<=0 || m_lifeTime<=0)
         {
             Global.g_playSound("alert");
             return;

@@ -426,8 +426,11 @@ public class GM_LX : MonoBehaviour
         m_leafList.Clear();
         m_firstLeaf = null;
         m_secondLeaf = null;
-        // Every group resets lives to 2, dropping any extra lives bought with items.
-        m_lifeNum = 2;
+        // The first group starts with 2 lives; the second keeps the lives left, items included.
+        if (bfirstGroup)
+        {
+            m_lifeNum = 2;
+        }
 
         string[] arrLeft = new string[] { };
         string[] arrRigth = new string[] { };

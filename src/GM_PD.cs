@@ -198,7 +198,16 @@ public class GM_PD : MonoBehaviour
     //重试
     public void renew()
     {
-        // Restarts via internalNextPass. Treasures and prize flags are appended again, not reset.
+        // Restarts via internalNextPass from the first round, with the treasures, prizes and prize
+        // flags of the last try cleared.
+        m_currGroupIndex = 0;
+        for (int i = 0; i < m_treasureList.Count; i++)
+        {
+            Destroy(m_treasureList[i]);
+        }
+        m_treasureList.Clear();
+        m_prizeGotList.Clear();
+        m_bTreasureAppearFlag.Clear();
         storyDlgFinishHandler();
     }
 

@@ -173,9 +173,9 @@ public class GM_QUIZ : MonoBehaviour {
 			btn.GetComponent<QUIZ_OptBtn> ().changetoFalseMode ();
 			updateLifeIcon ();
 			yield return new WaitForSeconds (0.2f);
-			// Checks equals zero, so this only fires at the moment lives reach exactly zero.
+			// Fires once lives are used up, also when a second wrong click came during the wait.
 			// Running out of time does not end the level.
-			if (m_lifeNum == 0) {
+			if (m_lifeNum <= 0) {
 				showFailDlg ();
 			} else {
 				btn.GetComponent<QUIZ_OptBtn> ().changetoNormalMode ();

@@ -93,6 +93,11 @@ public class GM_XXL : MonoBehaviour
         }
         m_currChengyuList.Clear();
         m_boxList.Clear();
+        for (int i = 0; i < m_specialBoxList.Count; i++)
+        {
+            Destroy(m_specialBoxList[i]);
+        }
+        m_specialBoxList.Clear();
         m_selectdBoxList.Clear();
 
         m_paperDisplaySecond = 5;
@@ -1122,6 +1127,8 @@ public class GM_XXL : MonoBehaviour
 
     public void OnRenewClick()
     {
+        CancelInvoke("OnTime");
+        initPass();
         internalNextPass();
     }
 

@@ -236,7 +236,9 @@ public class SQLiteHelper
     public SqliteDataReader InsertValues(string tableName, string[] values)
     {
         //获取数据表中字段数目
-        int fieldCount = ReadFullTable(tableName).FieldCount;
+        SqliteDataReader tableReader = ReadFullTable(tableName);
+        int fieldCount = tableReader.FieldCount;
+        tableReader.Close();
         //当插入的数据长度不等于字段数目时引发异常
         if (values.Length != fieldCount)
         {

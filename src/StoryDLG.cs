@@ -86,7 +86,7 @@ public class StoryDLG : MonoBehaviour
         // An empty name keeps the previous speaker's portrait and name tag.
         if (m_dlgData.m_dialogList[index].m_npcName != "")
         {
-            if (m_dlgData.m_dialogList[index].m_npcName.IndexOf("teacher")== -1)
+            if (!m_dlgData.m_dialogList[index].m_npcName.StartsWith("teacher_"))
             {
                 transform.Find("rect/npc/Text").gameObject.SetActive(false);
                 transform.Find("rect/npc").GetComponent<Image>().overrideSprite = Resources.Load(findNpcPicPathByName(m_dlgData.m_dialogList[index].m_npcName), typeof(Sprite)) as Sprite;

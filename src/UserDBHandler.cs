@@ -122,11 +122,11 @@ public class UserDBHandler
         {
             if (!dataReader.IsDBNull(dataReader.GetOrdinal("name")))
             {
-                // Returns with the reader and connection still open; the next OpenConnection keeps
-                // the same connection.
+                m_sql.CloseConnection();
                 return true;
             }
         }
+        m_sql.CloseConnection();
         return false;
     }
 
@@ -147,10 +147,12 @@ public class UserDBHandler
                 // finish_state is stored as text, so it is compared with "1", not a number.
                 if (dataReader.GetString(dataReader.GetOrdinal("finish_state")) == "1")
                 {
+                    m_sql.CloseConnection();
                     return true;
                 }
             }
         }
+        m_sql.CloseConnection();
         return false;
     }
 
@@ -163,9 +165,11 @@ public class UserDBHandler
         {
             if (!dataReader.IsDBNull(dataReader.GetOrdinal("prize_code")))
             {
+                m_sql.CloseConnection();
                 return true;
             }
         }
+        m_sql.CloseConnection();
         return false;
     }
 
@@ -178,9 +182,12 @@ public class UserDBHandler
         {
             if (!dataReader.IsDBNull(dataReader.GetOrdinal("prize_code")))
             {
+                // Only the reader is closed: savePrizes and removePrizes go on with the connection.
+                dataReader.Close();
                 return true;
             }
         }
+        dataReader.Close();
         return false;
     }
 

@@ -32,7 +32,8 @@ public class bookWin : MonoBehaviour
         // 7 / 3 * 250 + 250 = 750.
         GameObject.Find("Canvas/bookWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content").transform.GetComponent<RectTransform>().sizeDelta = new Vector2(702, m_bookList.Count / 3 * itemHeight + itemHeight);
         Vector3 newVector = new Vector3(-600, 0, 0);
-        // The template item in the content is cloned for each entry and never bound itself.
+        // The template item in the content is cloned for each entry, never bound itself, and
+        // hidden afterwards.
         GameObject prefabB = GameObject.Find("Canvas/bookWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content/bookPatch");
         for (int i = 0; i < m_bookList.Count; i++)
         {
@@ -43,6 +44,7 @@ public class bookWin : MonoBehaviour
 
             newObjectB.transform.GetComponent<bookPatch>().bindBookItem(m_bookList[i]);
         }
+        prefabB.SetActive(false);
     }
 
     public void showBookDetail(Prize_ITEM item)

@@ -40,6 +40,7 @@ public class cygsWin : MonoBehaviour
 
             newObjectB.transform.GetComponent<cygsPatch>().bindCYGSItem(m_cygsList[i]);
         }
+        prefabB.SetActive(false);
     }
 
     public void showCYGSDetail(Prize_ITEM item)

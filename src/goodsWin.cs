@@ -44,6 +44,7 @@ public class goodsWin : MonoBehaviour
             rt.localPosition += new Vector3(itemHeight * (i % 3), (-1) * itemWidth * (i / 3), 0);
             go.transform.GetComponent<goodsPatch>().bindGoodsItem(m_goodsList[i]);
         }
+        parentPanel.SetActive(false);
     }
 	public void showGoodsDetail(Prize_ITEM item)
 	{

@@ -49,7 +49,6 @@ namespace DG.Tweening
         public void Pause() => paused = true;
         public void Play() => paused = false;
         public void Restart() { elapsed = 0; completed = false; paused = false; killed = false; Goto(0); TweenManager.Add(this); }
-        public int Loops() => loops;
     }
 
     public class Tweener : Tween

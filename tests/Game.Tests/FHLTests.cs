@@ -129,6 +129,7 @@ public class FHLTests
         Assert.Empty(Bullets());
         Assert.Equal((Vector2.zero, 0f, 0.5f), (daoke.GetComponent<Rigidbody2D>().velocity, daoke.GetComponent<Animator>().speed,
             daoke.transform.Find("xuetiao").GetComponent<Slider>().value));
+        daoke.beIce(5);   // a second ice hit while frozen, as FHL_Bullet deals it
         Play.Wait(5);
         Assert.Equal(new Vector2(-40, 0), daoke.GetComponent<Rigidbody2D>().velocity);
 

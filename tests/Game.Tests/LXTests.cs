@@ -181,6 +181,14 @@ public class LXTests
         Assert.False(Play.Find("Canvas/Image/fu").activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("fu_num", -1));
         Assert.Equal("0", Play.Text("Canvas/Image/titlePanel/fuBtn/Text"));
+
+        // The lives bought in the first group are kept in the second: a wrong link there leaves four.
+        SolveGroup();
+        LX_Leaf b = Leaves().First(l => l.m_direction == 0);
+        Link(b, Leaves().First(l => l.m_direction == 1 && l.m_timuItem != b.m_timuItem).transform.position);
+        Play.Wait(2);
+        Assert.True(Life(4));
+        Assert.False(Life(5));
         Assert.Empty(Engine.Errors);
     }
 

@@ -45,9 +45,9 @@ public class PDTests
 
     // Solves every round; with take the pair carrying the treasure goes first, else the treasure
     // is left until it flies off.
-    static void Win(bool take)
+    static void Win(bool take, int rounds = 3)
     {
-        foreach (string[] round in Rounds)
+        foreach (string[] round in Rounds.Take(rounds))
         {
             Play.Wait(take ? 2.5f : 13f);
             Treasure t = Shown();
@@ -158,6 +158,24 @@ public class PDTests
             Assert.Equal((c.money >= 50 ? c.money - 50 : c.money, c.money < 50 ? 0 : c.knum), (UserData.g_money, UserData.g_knum));
         }
         Assert.Equal((50, 0), (PlayerPrefs.GetInt("role_money"), PlayerPrefs.GetInt("role_knum")));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void RenewAfterFailingTheSecondRoundStartsAgainFromTheFirstWithOneSetOfTreasures()
+    {
+        GM_PD gm = Enter();
+        Win(false, rounds: 1);
+        for (int i = 0; i < 3; i++)
+            Match(Chip("left", "破釜", i == 1), Chip("right", "沉船", true));
+        Play.Wait(3);
+        Assert.Equal(Vector3.zero, Play.Find("Canvas/FAIL_DLG").transform.localPosition);
+
+        gm.renew();
+        Play.Wait(1);
+        Assert.Equal(2, Engine.AllObjects(true).Count(go => go.name == "Treasure(Clone)" && go.transform.localPosition != Global.FAR_AWAY));
+        Win(false, rounds: 1);
+        Assert.NotNull(Chip("left", "破釜"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -206,6 +206,10 @@ public class PPTests
         Assert.Equal("", box.GetComponent<DragBox>().getTreasureCode());
         Assert.False(box.transform.Find("treasure").gameObject.activeSelf);
         Drop(gm, box, own);
+        Vector3 placed = box.transform.position;
+        Drop(gm, box, 5);
+        Assert.Equal((placed, own), (box.transform.position, box.GetComponent<DragBox>().m_startPosIndex));
+        Assert.True(Filled(gm, own));
 
         Solve(gm);
         Play.Wait(1.5f);
@@ -224,6 +228,21 @@ public class PPTests
         gm = Play.Get<GM_PP>("Canvas");
         Assert.Equal(new[] { "book_战国策" }, gm.m_rawMapData.prizeList);
         Assert.Equal("book_战国策", gm.m_optBoxList.Select(b => b.GetComponent<DragBox>().getTreasureCode()).Single(c => c != ""));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheSecondSentenceSolvedSecondsBeforeTheClockRunsOutWins()
+    {
+        GM_PP gm = Load();
+        Solve(gm);
+        Play.Wait(1.5f);
+        gm.nextQuestion();
+        Play.Wait(Remain(gm) - 3);
+        Solve(gm);
+        Play.Wait(6.5f);
+        Assert.Equal(Vector3.zero, Play.Find("Canvas/FINISH_DLG").transform.localPosition);
+        Assert.Equal(new Vector3(0, 1500, 0), Play.Find("Canvas/FAIL_DLG").transform.localPosition);
         Assert.Empty(Engine.Errors);
     }
 

@@ -223,7 +223,7 @@ public class WindowsTests
         RoleWindow role = Play.Get<RoleWindow>("Canvas/roleWindow");
 
         role.OnBookBtn();
-        bookPatch[] books = Play.Find("Canvas/bookWin").GetComponentsInChildren<bookPatch>().Skip(1).ToArray();
+        bookPatch[] books = Play.Find("Canvas/bookWin").GetComponentsInChildren<bookPatch>();
         Assert.Equal(new[] { "论语", "史记" }, books.Select(b => b.transform.Find("Text").GetComponent<Text>().text));
         books[0].onClick();
         Assert.Equal("论语", Play.Text("Canvas/bookDetail/rect/bottom_Panel/title"));
@@ -235,16 +235,17 @@ public class WindowsTests
         Assert.Null(Play.Find("Canvas/bookWin/toastPanel/toast(Clone)"));
 
         role.OnCYGSBtn();
-        Play.Find("Canvas/cygsWin").GetComponentsInChildren<cygsPatch>()[1].onClick();
+        Play.Find("Canvas/cygsWin").GetComponentsInChildren<cygsPatch>().Single().onClick();
         Assert.StartsWith("\r\n楚国人坐船过江", Play.Text("Canvas/cygsDetailWin/rect/bottom_Panel/Panel/content"));
 
         UserData.g_languageType = MyLanguageType.LAN_TYPE_CH_TR;
         DBHandler.openDB();
         role.OnGoodsBtn();
         goodsPatch[] goods = Play.Find("Canvas/goodsWin").GetComponentsInChildren<goodsPatch>();
-        goods[2].onClick();
-        Assert.Equal("\r\n古人在削製好的竹片上寫字，再用繩子編連成冊。", Play.Text("Canvas/goodsDetail/rect/bottom_Panel/Panel/content"));
+        Assert.Equal(2, goods.Length);
         goods[1].onClick();
+        Assert.Equal("\r\n古人在削製好的竹片上寫字，再用繩子編連成冊。", Play.Text("Canvas/goodsDetail/rect/bottom_Panel/Panel/content"));
+        goods[0].onClick();
         Engine.Frame();
         Assert.NotNull(Play.Find("Canvas/goodsWin/toastPanel/toast(Clone)"));
         Assert.Empty(Engine.Errors);

@@ -180,6 +180,22 @@ public class XXLTests
     }
 
     [Fact]
+    public void RenewDealsAFreshBoardInPlaceOfTheOldOneOnOneClock()
+    {
+        GM_XXL gm = Replay();
+        int boxes = Boxes().Count;
+        Spell("守株待兔");
+        gm.OnRenewClick();
+        Play.Wait(1);
+        Assert.Equal(boxes, Boxes().Count);
+        Assert.All(Tiles(), b => Assert.Equal(Box.BoxState.State_NORMAL, b.m_state));
+        float elapsed = Elapsed();
+        Play.Wait(10);
+        Assert.InRange(Elapsed() - elapsed, 9, 11);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void FuTipsTeaAddsTimeEachIsSpentAndSavedAndRefusedWhenNoneAreLeft()
     {
         GM_XXL gm = Replay();
