@@ -198,12 +198,16 @@ public class GM_PD : MonoBehaviour
     //重试
     public void renew()
     {
-        // Restarts via internalNextPass from the first round, with the treasures, prizes and prize
-        // flags of the last try cleared.
+        // Restarts via internalNextPass from the first round, with the treasures (waiting, shown or
+        // picked), prizes and prize flags of the last try cleared; only the template stays.
         m_currGroupIndex = 0;
-        for (int i = 0; i < m_treasureList.Count; i++)
+        GameObject goMould = GameObject.Find("Canvas/treasurePanel/Treasure");
+        foreach (Treasure t in GameObject.Find("Canvas").GetComponentsInChildren<Treasure>(true))
         {
-            Destroy(m_treasureList[i]);
+            if (t.gameObject != goMould)
+            {
+                Destroy(t.gameObject);
+            }
         }
         m_treasureList.Clear();
         m_prizeGotList.Clear();

@@ -333,12 +333,12 @@ public class GM_PP : MonoBehaviour
       int xGridOff = 0;
       int yGridOff = 0;
       // Packs boxes into rows of 8 slots. A box that would wrap past the row end starts the next
-      // row instead. With indexOfBigBox 6 and len 3, its last slot (8 % 8 = 0) < 6, so the box
-      // moves to row+1, column 0, and the index jumps to 8; with indexOfBigBox 5 it fits.
+      // row instead. With indexOfBigBox 6 and len 3, (9 % 8 = 1) < 6, so the box moves to row+1,
+      // column 0, and the index jumps to 8.
       int lineNumWithOffset = lineNum + 1;
       xGridOff = indexOfBigBox % lineNumWithOffset;
       yGridOff = indexOfBigBox / lineNumWithOffset;
-      if ((indexOfBigBox + len - 1) % lineNumWithOffset < (indexOfBigBox % lineNumWithOffset))
+      if ((indexOfBigBox + len) % lineNumWithOffset < (indexOfBigBox % lineNumWithOffset))
       {
         xGridOff = 0;
         yGridOff += 1;

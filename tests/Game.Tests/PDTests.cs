@@ -164,8 +164,9 @@ public class PDTests
     [Fact]
     public void RenewAfterFailingTheSecondRoundStartsAgainFromTheFirstWithOneSetOfTreasures()
     {
+        UnityEngine.Random.InitState(2);   // the first round holds a treasure, which is picked
         GM_PD gm = Enter();
-        Win(false, rounds: 1);
+        Win(true, rounds: 1);
         for (int i = 0; i < 3; i++)
             Match(Chip("left", "破釜", i == 1), Chip("right", "沉船", true));
         Play.Wait(3);
