@@ -98,7 +98,13 @@ public class GM_XXL : MonoBehaviour
             Destroy(m_specialBoxList[i]);
         }
         m_specialBoxList.Clear();
+        foreach (Transform bg in m_gridObj.transform.Find("gridBg"))
+        {
+            Destroy(bg.gameObject);
+        }
         m_selectdBoxList.Clear();
+        m_prizeGotList.Clear();
+        m_task = new Task();
 
         m_paperDisplaySecond = 5;
         m_remainTime = m_allTime;
@@ -1129,6 +1135,7 @@ public class GM_XXL : MonoBehaviour
     {
         CancelInvoke("OnTime");
         initPass();
+        createTaskPanel();
         internalNextPass();
     }
 

@@ -183,15 +183,22 @@ public class XXLTests
     public void RenewDealsAFreshBoardInPlaceOfTheOldOneOnOneClock()
     {
         GM_XXL gm = Replay();
-        int boxes = Boxes().Count;
-        Spell("守株待兔");
+        int boxes = Boxes().Count, bgs = Play.Find("Canvas/Image/grid/gridBg").transform.childCount;
+        Spell("画蛇添足");
         gm.OnRenewClick();
         Play.Wait(1);
-        Assert.Equal(boxes, Boxes().Count);
+        Assert.Equal((boxes, bgs), (Boxes().Count, Play.Find("Canvas/Image/grid/gridBg").transform.childCount));
         Assert.All(Tiles(), b => Assert.Equal(Box.BoxState.State_NORMAL, b.m_state));
+        Assert.Equal("2", Play.Text("Canvas/Image/top_panel/task_btn/num"));
         float elapsed = Elapsed();
         Play.Wait(10);
         Assert.InRange(Elapsed() - elapsed, 9, 11);
+
+        // The task is the level's own again: its two idioms finish the level.
+        Spell("画蛇添足");
+        Spell("画龙点睛");
+        Play.Wait(6);
+        Assert.Equal(Vector3.zero, Play.Find(Finish).transform.localPosition);
         Assert.Empty(Engine.Errors);
     }
 
