@@ -374,10 +374,10 @@ public class GM_LX : MonoBehaviour
 
     void showFailDlg()
     {
-        GameObject finishDlg = GameObject.Find("Canvas/FAIL_DLG");
-        finishDlg.GetComponent<LX_FinishDlg>().initForFail(m_gotRelatedCY.ToArray());
-        finishDlg.transform.localPosition = Vector3.zero + new Vector3(0, 1500, 0);
-        finishDlg.transform.DOLocalMove(Vector3.zero, 0.5f);
+        GameObject failDlg = GameObject.Find("Canvas/FAIL_DLG");
+        failDlg.GetComponent<LX_FinishDlg>().initForFail(m_gotRelatedCY.ToArray());
+        failDlg.transform.localPosition = Vector3.zero + new Vector3(0, 1500, 0);
+        failDlg.transform.DOLocalMove(Vector3.zero, 0.5f);
     }
 
     public void OnReturnClick()
@@ -401,7 +401,6 @@ public class GM_LX : MonoBehaviour
     {
         // Ten pieces are laid at body_len spacing: the template plus nine copies at 170, 340 up to
         // 1530, and the end piece 50 beyond 1700.
-        int len = body_len;
         int count = 10;
         GameObject tmpBridgeBody = GameObject.Find("Canvas/Image/bridge/bridge_body2");
         for(int i=0;i<count-1;++i)
@@ -409,10 +408,10 @@ public class GM_LX : MonoBehaviour
             GameObject bridgeBodyObj = Instantiate(tmpBridgeBody);
             bridgeBodyObj.transform.SetParent(tmpBridgeBody.transform.parent);
             bridgeBodyObj.transform.localScale = Vector3.one;
-            bridgeBodyObj.transform.localPosition = tmpBridgeBody.transform.localPosition+new Vector3(len*(i+1),0,0);
+            bridgeBodyObj.transform.localPosition = tmpBridgeBody.transform.localPosition+new Vector3(body_len*(i+1),0,0);
         }
         GameObject tmpBridgeBody2 = GameObject.Find("Canvas/Image/bridge/bridge_body3");
-        tmpBridgeBody2.transform.localPosition = tmpBridgeBody.transform.localPosition + new Vector3(len*count+50, 0, 0);
+        tmpBridgeBody2.transform.localPosition = tmpBridgeBody.transform.localPosition + new Vector3(body_len*count+50, 0, 0);
     }
     void createTimu(bool bfirstGroup)
     {
@@ -464,19 +463,19 @@ public class GM_LX : MonoBehaviour
         }
 
         GameObject gridObj = GameObject.Find("Canvas/Image/grid");
-        GameObject tmObj = Resources.Load("prefabs/lx_leaf")as GameObject;
+        GameObject leafMould = Resources.Load("prefabs/lx_leaf")as GameObject;
         // Each item gets two leaves, direction 0 for the left half and 1 for the right half, and
         // both share the same item.
         for(int i=0;i<m_timuList.Count;++i)
         {
-            GameObject leafObj = Instantiate(tmObj);
+            GameObject leafObj = Instantiate(leafMould);
             leafObj.transform.SetParent(gridObj.transform);
             leafObj.transform.localScale = new Vector3(0.8f,0.8f,0.8f);
             leafObj.name = "leaf_left" + i.ToString();
             leafObj.GetComponent<LX_Leaf>().init(m_timuList[i], 0);
             m_leafList.Add(leafObj);
 
-            GameObject rightObj = Instantiate(tmObj);
+            GameObject rightObj = Instantiate(leafMould);
             rightObj.transform.SetParent(gridObj.transform);
             rightObj.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
             rightObj.name = "leaf_right" + i.ToString();
@@ -673,12 +672,12 @@ public class GM_LX : MonoBehaviour
     void initTreasureSystem()
     {
         var curPrizeList = m_rawMapData.prizeList;
-        var tmpTrebJb = GameObject.Find("Canvas/treasurePanel/Treasure");
+        var treasureMould = GameObject.Find("Canvas/treasurePanel/Treasure");
         for(int i=0;i< curPrizeList.Count;++i)
         {
-            var itemObj = Instantiate(tmpTrebJb);
-            itemObj.transform.localPosition = tmpTrebJb.transform.localPosition;
-            itemObj.transform.SetParent(tmpTrebJb.transform.parent);
+            var itemObj = Instantiate(treasureMould);
+            itemObj.transform.localPosition = treasureMould.transform.localPosition;
+            itemObj.transform.SetParent(treasureMould.transform.parent);
             itemObj.transform.localScale = new Vector3(1,1,1);
             itemObj.GetComponent<Treasure>().initPrizeCode(curPrizeList[i]);
             m_treasureList.Add(itemObj);

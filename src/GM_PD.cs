@@ -414,15 +414,15 @@ public class GM_PD : MonoBehaviour
         Global.g_randomArr(ref randoms_r, num);
 
         // Slot rl sits at y = -320 + 120 * rl. For example, slot 3 is at y 40.
-        int beginX = -320;
+        int beginY = -320;
         int space = 120;
         for (int i = 0; i < num; i++)
         {
             int rl = randoms_l[i];
             int rr = randoms_r[i];
 
-            Vector3 tarPosL = new Vector3(0, beginX + space * rl, 0);
-            Vector3 tarPosR = new Vector3(0, beginX + space * rr, 0);
+            Vector3 tarPosL = new Vector3(0, beginY + space * rl, 0);
+            Vector3 tarPosR = new Vector3(0, beginY + space * rr, 0);
 
             // Chips start 1000 units above their slot and drop in. Higher slots take longer: slot
             // 3 takes 0.8 s.

@@ -103,19 +103,17 @@ public class LX_FinishDlg : MonoBehaviour {
         // Keeps the list passed in, not a copy.
         m_prizeCodeList = gotPrizeList;
 
-        GameObject myPrefab = m_prebPrizeItem;
-
         for (int i = 0; i < m_prizeCodeList.Count; i++)
         {
-            string unPriceCode = m_prizeCodeList[i];
+            string prizeCode = m_prizeCodeList[i];
 
-            GameObject itemObject = (GameObject)GameObject.Instantiate(myPrefab);
+            GameObject itemObject = GameObject.Instantiate(m_prebPrizeItem);
             itemObject.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
             itemObject.transform.localScale = new Vector3(1f, 1f, 1f);
             // Items are placed 200 units apart in a row along x, starting at 0.
             itemObject.transform.localPosition = new Vector3(200 * i, -10, 0);
 
-            itemObject.GetComponent<PrizeItem>().init(unPriceCode, true);
+            itemObject.GetComponent<PrizeItem>().init(prizeCode, true);
         }
     }
 
@@ -173,7 +171,7 @@ public class LX_FinishDlg : MonoBehaviour {
         if (g == null)
         {
             // The dialog is built once and reused by name on later clicks.
-            g = (GameObject)Instantiate(Resources.Load("prefabs/RelatedCYList_DLG") as GameObject);
+            g = Instantiate(Resources.Load("prefabs/RelatedCYList_DLG") as GameObject);
 
             g.name = "RelatedCYList_DLG";
 

@@ -27,11 +27,10 @@ public class MapData_PD
 	public static MapData_PD readData(string dataFileName)
 	{
 		TextAsset textAsset = (TextAsset)Resources.Load (string.Format ("dataMap/pd/" + dataFileName));
-		string s = textAsset.text;
-		string text = s;
+		string text = textAsset.text;
 
 		if (Global.g_bEncrypte) {
-			text = MyEncrypt.Decryption (s);
+			text = MyEncrypt.Decryption (text);
 		}
 
 
@@ -53,9 +52,8 @@ public class MapData_PD
 		//解析剧情数据
 		foreach (JToken jToken in o["dlgContents"])
 		{
-			// Named s2 because s already holds the raw text.
-			StoryDLG_DLGContent s2 = new StoryDLG_DLGContent(jToken.ToObject<JObject>());
-			m.dlgData.m_dialogList.Add (s2);
+			StoryDLG_DLGContent s = new StoryDLG_DLGContent(jToken.ToObject<JObject>());
+			m.dlgData.m_dialogList.Add (s);
 		}
 
 		return m;

@@ -62,8 +62,7 @@ public class PD_Chip : MonoBehaviour
         }
 
         //修改状态
-        bool selected = !m_bSelected;
-        setSelectState(selected);
+        setSelectState(!m_bSelected);
 
         bool bLeftChip = gameObject.name.Contains("left");
 

@@ -35,11 +35,11 @@ public class PD_FinishDlg : MonoBehaviour
         if (remainTime < 0)
             remainTime = 0;
         // Truncating integer percent: 45 s left of 120 gives 37.5, stored as 37.
-        int preAddPara = (int)(100.0f * remainTime / tAllTime);
-        string tExpStr = string.Format("{0}%", preAddPara);
+        int jingLi = (int)(100.0f * remainTime / tAllTime);
+        string tExpStr = string.Format("{0}%", jingLi);
 
         // The coin reward is the same number as the percent shown.
-        UserData.addMoney(preAddPara);
+        UserData.addMoney(jingLi);
 
         // 增加学识
         UserData.addKnum(gotPrizeList.Count + 1);
@@ -52,7 +52,7 @@ public class PD_FinishDlg : MonoBehaviour
 
         // The same value is shown twice, once as a percent and once as the coin count.
         GameObject.Find("Canvas/FINISH_DLG/data_show/jingli_txt").GetComponent<Text>().text = tExpStr;
-        GameObject.Find("Canvas/FINISH_DLG/data_show/jiangli_txt").GetComponent<Text>().text = preAddPara.ToString();
+        GameObject.Find("Canvas/FINISH_DLG/data_show/jiangli_txt").GetComponent<Text>().text = jingLi.ToString();
 
         Global.g_playBGMusic("finish_bg", 1f);
     }
@@ -63,14 +63,13 @@ public class PD_FinishDlg : MonoBehaviour
     /// </summary>
     private void initPrize(List<string> prizeList, List<string> gotPrizeList)
     {
-        string tStr1 = "本小关全部【宝贝】已找到";
+        string memoStr = "本小关全部【宝贝】已找到";
         if (prizeList.Count - gotPrizeList.Count > 0)
         {
-            tStr1 = string.Format("还剩余 {0} 件【宝贝】没有收集到", prizeList.Count - gotPrizeList.Count);
+            memoStr = string.Format("还剩余 {0} 件【宝贝】没有收集到", prizeList.Count - gotPrizeList.Count);
         }
-        GameObject.Find("Canvas/FINISH_DLG/prize_show/memo").GetComponent<Text>().text = tStr1;
+        GameObject.Find("Canvas/FINISH_DLG/prize_show/memo").GetComponent<Text>().text = memoStr;
 
-        GameObject tMyPrize;
         if( gotPrizeList.Count > 0 )
         {
             string tstr = string.Format("学识+{0}", gotPrizeList.Count);
@@ -85,11 +84,10 @@ public class PD_FinishDlg : MonoBehaviour
 
         // Keeps the caller's list reference.
         m_prizeCodeList = gotPrizeList;
-        tMyPrize = m_prebPrizeItem;
         for (int i = 0; i < m_prizeCodeList.Count; ++i)
         {
             string tCode = m_prizeCodeList[i];
-            GameObject tPrize = Instantiate(tMyPrize);
+            GameObject tPrize = Instantiate(m_prebPrizeItem);
             tPrize.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
             tPrize.transform.localScale = new Vector3(1,1,1);
             // Cards sit in one row 200 units apart from the panel origin, so the third card is at

@@ -48,9 +48,9 @@ public class PrizeItem : MonoBehaviour
         GameObject.Find("Canvas/toastPanel").transform.SetAsLastSibling();
 
         Vector3 pos = new Vector3(0f, 2.4f, 0);
-        GameObject gm = GameObject.Instantiate(Resources.Load("prefabs/toast"), pos, Quaternion.Euler(0, 0, 0), GameObject.Find("Canvas/toastPanel").transform) as GameObject;
-        gm.GetComponent<ToastHandler>().m_str = str;
-        gm.transform.DOLocalMoveY(gm.transform.localPosition.y + 150, 3.0f);
+        GameObject goToast = GameObject.Instantiate(Resources.Load("prefabs/toast"), pos, Quaternion.Euler(0, 0, 0), GameObject.Find("Canvas/toastPanel").transform) as GameObject;
+        goToast.GetComponent<ToastHandler>().m_str = str;
+        goToast.transform.DOLocalMoveY(goToast.transform.localPosition.y + 150, 3.0f);
     }
     /// <summary>
     /// The code must contain '_'. The id is its second '_'-separated segment, so "goods_12" gives

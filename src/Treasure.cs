@@ -78,13 +78,13 @@ public class Treasure : MonoBehaviour
         gameObject.transform.position = obj.transform.position + new Vector3(xoffset, 5 + yOffset, 0);
         gameObject.transform.DOMove(obj.transform.position + new Vector3(xoffset, yOffset, -0), 1.0f).OnComplete(()=>
         {
-            bindToObjejct(obj);
+            bindToObject(obj);
             // Moved to first sibling so it draws behind the target's other children.
             gameObject.transform.SetAsFirstSibling();
         });
     }
 
-    void bindToObjejct(GameObject obj)
+    void bindToObject(GameObject obj)
     {
         m_bind_object = obj;
         // Parented to the target so it follows the target's movement.
@@ -148,16 +148,16 @@ public class Treasure : MonoBehaviour
         prizeList.Add(m_prizeCode);
 
         // Index of the prize just added.
-        int cout = prizeList.Count - 1;
+        int prizeIndex = prizeList.Count - 1;
         Vector3 endPos = Vector3.zero;
 
         if (SceneManager.GetActiveScene().name == "gm_pd")
         {
-            endPos = GameObject.Find("Canvas/title_panel/fuBtn").transform.position + new Vector3(cout * 0.8f - 3, 0, 0);
+            endPos = GameObject.Find("Canvas/title_panel/fuBtn").transform.position + new Vector3(prizeIndex * 0.8f - 3, 0, 0);
         }
         else if (SceneManager.GetActiveScene().name == "gm_lx")
         {
-            endPos = GameObject.Find("Canvas/Image/titlePanel/fuBtn").transform.position + new Vector3(cout * 0.8f - 3, 0, 0);
+            endPos = GameObject.Find("Canvas/Image/titlePanel/fuBtn").transform.position + new Vector3(prizeIndex * 0.8f - 3, 0, 0);
         }
         gameObject.transform.DOMove(endPos, 1.0f);
         gameObject.transform.Find("shine").gameObject.SetActive(false);
