@@ -35,8 +35,8 @@ public class DBHandler
 		// place.
 		if (Application.platform != RuntimePlatform.Android)
         {
-			string url = Application.streamingAssetsPath + "/" + DBName;
-            m_sql = new SQLiteHelper("data source=" + url);
+			string dbPath = Application.streamingAssetsPath + "/" + DBName;
+            m_sql = new SQLiteHelper("data source=" + dbPath);
         }
         else
         {
@@ -48,12 +48,12 @@ public class DBHandler
 			string dbPath = Application.persistentDataPath + "/"+ DBName + versionStr;
             if (!System.IO.File.Exists(dbPath))
             {
-				WWW load = new WWW("jar:file://" + Application.dataPath + "!/assets/" + DBName);
+				WWW www = new WWW("jar:file://" + Application.dataPath + "!/assets/" + DBName);
                 // Blocks the calling thread until the read from the APK finishes.
-                while (!load.isDone)
+                while (!www.isDone)
                 {
                 }
-                System.IO.File.WriteAllBytes(dbPath, load.bytes);
+                System.IO.File.WriteAllBytes(dbPath, www.bytes);
             }
             m_sql = new SQLiteHelper("URI=file:" + dbPath);
         }

@@ -40,14 +40,14 @@ public class DictionaryWindow : MonoBehaviour
         m_allCyList = DBHandler.searchCyByName("");
     }
 
-    void displayCyList(List<string> cyLisy)
+    void displayCyList(List<string> cyList)
     {
         List<DicViewItemData> data = new List<DicViewItemData>();
-        for (int i = 0; i < cyLisy.Count; ++i)
+        for (int i = 0; i < cyList.Count; ++i)
         {
             // Each row starts with both favourite flags off.
             DicViewItemData newData = default(DicViewItemData);
-            newData.name = cyLisy[i];
+            newData.name = cyList[i];
             newData.bLove = false;
             newData.bItemLoveFlag = false;
 

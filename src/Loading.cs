@@ -9,11 +9,11 @@ public class Loading : MonoBehaviour//监听进度条的
 {
     public GameObject processBar;      //进度条
     private AsyncOperation async;
-    private uint _nowprocess;
+    private uint _nowProgress;
     // Use this for initialization
     void Start()
     {
-        _nowprocess = 0;
+        _nowProgress = 0;
         StartCoroutine(loadScene());
     }
 
@@ -32,24 +32,24 @@ public class Loading : MonoBehaviour//监听进度条的
         }
 
         Debug.Log(async.progress*100);
-        uint process;
+        uint progress;
         if (async.progress < 0.9f)
         {
-            process = (uint)(async.progress * 100);
+            progress = (uint)(async.progress * 100);
         }
         else
         {
-            process = 100;
+            progress = 100;
         }
-        if (_nowprocess < process)
+        if (_nowProgress < progress)
         {
-            ++_nowprocess;
+            ++_nowProgress;
         }
 
-        processBar.GetComponent<Slider>().value = _nowprocess / 100.0f;
+        processBar.GetComponent<Slider>().value = _nowProgress / 100.0f;
         //关键代码，allowSceneActivation的意思是：false时加载完不会立即切换
         //progress只会达到0.9不会是1，这应该是个Bug,所以progress达到0.9认为它是completed
-        if (_nowprocess == 100)//加载完毕
+        if (_nowProgress == 100)//加载完毕
         {
             async.allowSceneActivation = true;
         }

@@ -51,11 +51,11 @@ public class MyEncrypt
         //声明对解密后的明文块的处理方式
         decryptionObj.Mode = CipherMode.ECB;
         decryptionObj.Padding = PaddingMode.PKCS7; //填充方式
-        ICryptoTransform objEncrypt = decryptionObj.CreateDecryptor();  //由RijndaelManaged实例创建对称解密器对象
+        ICryptoTransform objDecrypt = decryptionObj.CreateDecryptor();  //由RijndaelManaged实例创建对称解密器对象
 
         //加密后的字符
-        byte[] rawTextBuffer = Convert.FromBase64String(_valueDense);
-        byte[] outputBuffer = objEncrypt.TransformFinalBlock(rawTextBuffer, 0, rawTextBuffer.Length);
+        byte[] cipherBuffer = Convert.FromBase64String(_valueDense);
+        byte[] outputBuffer = objDecrypt.TransformFinalBlock(cipherBuffer, 0, cipherBuffer.Length);
 
         //解密后的text
         return Encoding.UTF8.GetString(outputBuffer);

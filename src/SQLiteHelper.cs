@@ -130,9 +130,9 @@ public class SQLiteHelper
     public SqliteDataReader ReadQuestionData_wxcs(int index)
     {
         // Two questions per page, so index 3 reads rows 6 and 7 (limit 6,2).
-        int num = 2;
-        int startIndex = 2 * index;
-        string queryString = "SELECT * FROM question_wxcs_tb limit " + startIndex + "," + num;
+        int pageSize = 2;
+        int startIndex = pageSize * index;
+        string queryString = "SELECT * FROM question_wxcs_tb limit " + startIndex + "," + pageSize;
         return ExecuteQuery(queryString);
     }
 
@@ -161,8 +161,8 @@ public class SQLiteHelper
     {
         // Codes are expected as "<prefix>_<name>"; a code without '_' throws
         // IndexOutOfRangeException here.
-        string newCodeStr = code.Split('_')[1];
-        string queryString = "SELECT name,review FROM cygs_tb where name = '" + EscapeSql(newCodeStr) + "'";
+        string name = code.Split('_')[1];
+        string queryString = "SELECT name,review FROM cygs_tb where name = '" + EscapeSql(name) + "'";
         return ExecuteQuery(queryString);
     }
 
@@ -181,8 +181,8 @@ public class SQLiteHelper
 
     public SqliteDataReader ReadPeopleDetailByCode(string code)
     {
-        string newCodeStr = code.Split('_')[1];
-        string queryString = "SELECT name,related,review FROM people_tb where name = '" + EscapeSql(newCodeStr) +"'";
+        string name = code.Split('_')[1];
+        string queryString = "SELECT name,related,review FROM people_tb where name = '" + EscapeSql(name) +"'";
         return ExecuteQuery(queryString);
     }
 
@@ -201,8 +201,8 @@ public class SQLiteHelper
 
     public SqliteDataReader ReadGoodsDetailByCode(string code)
     {
-        string newCodeStr = code.Split('_')[1];
-        string queryString = "SELECT name,review FROM goods_tb where name = '" + EscapeSql(newCodeStr) + "'";
+        string name = code.Split('_')[1];
+        string queryString = "SELECT name,review FROM goods_tb where name = '" + EscapeSql(name) + "'";
         return ExecuteQuery(queryString);
     }
 

@@ -53,20 +53,20 @@ public class StartScene : MonoBehaviour
             GameObject.Find("Canvas/Image/btnPanel/startBtn/Text").GetComponent<Text>().text = "继续游历";
 
         Global.g_bRunning = true;
-        GameObject objTitle = GameObject.Find("Canvas/Image/title").gameObject;
-        Vector3 vecOrgTitlePos = objTitle.transform.localPosition;
-        Vector3 vecTmpMinePos = vecOrgTitlePos + new Vector3(0, 500, 0);
-        objTitle.transform.localPosition = vecTmpMinePos;
-        objTitle.transform.DOLocalMove(vecOrgTitlePos, 0.8f);
-        objTitle.transform.DOLocalMoveY(vecOrgTitlePos.y+40, 1f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(1f);
+        GameObject objTitle = GameObject.Find("Canvas/Image/title");
+        Vector3 vecOrgPos = objTitle.transform.localPosition;
+        Vector3 vecStartPos = vecOrgPos + new Vector3(0, 500, 0);
+        objTitle.transform.localPosition = vecStartPos;
+        objTitle.transform.DOLocalMove(vecOrgPos, 0.8f);
+        objTitle.transform.DOLocalMoveY(vecOrgPos.y+40, 1f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(1f);
 
 
 
-        GameObject objButtonPanel = GameObject.Find("Canvas/Image/btnPanel").gameObject;
-        vecOrgTitlePos = objButtonPanel.transform.localPosition;
-        vecTmpMinePos = vecOrgTitlePos + new Vector3(800, 0, 0);
-        objButtonPanel.transform.localPosition = vecTmpMinePos;
-        objButtonPanel.transform.DOLocalMove(vecOrgTitlePos, 0.8f).SetDelay(1.8f);
+        GameObject objButtonPanel = GameObject.Find("Canvas/Image/btnPanel");
+        vecOrgPos = objButtonPanel.transform.localPosition;
+        vecStartPos = vecOrgPos + new Vector3(800, 0, 0);
+        objButtonPanel.transform.localPosition = vecStartPos;
+        objButtonPanel.transform.DOLocalMove(vecOrgPos, 0.8f).SetDelay(1.8f);
     }
 
     // Update is called once per frame

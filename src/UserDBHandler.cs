@@ -71,7 +71,7 @@ public class UserDBHandler
     //add myLoveCy
     public static List<string> searchMyCYBook(string txt)
     {
-        List<string> genReport = new List<string>();
+        List<string> cyNameList = new List<string>();
         string whereClause = "";
         // An empty search text lists every saved idiom.
         if (txt!="")
@@ -91,11 +91,11 @@ public class UserDBHandler
             if (!dataReader.IsDBNull(dataReader.GetOrdinal("name")))
             {
                 string mycybookName = Global.g_replaceBreakingSpace(dataReader.GetString(dataReader.GetOrdinal("name")));
-                genReport.Add(mycybookName);
+                cyNameList.Add(mycybookName);
             }
         }
         m_sql.CloseConnection();
-        return genReport;
+        return cyNameList;
     }
 
     public static void delFromMyCyBook(string name)
@@ -200,28 +200,28 @@ public class UserDBHandler
             string prizeCode = prizeCodeList[i];
             // Prefix before the first '_' is stored as the prize type; a code without '_' makes
             // Substring throw.
-            string code = prizeCode.Substring(0 , prizeCode.IndexOf('_'));
+            string prizeType = prizeCode.Substring(0 , prizeCode.IndexOf('_'));
 
-            string codeTure;
+            string finishState;
             if (gotPrizeCodeList.Exists(p => p == prizeCode))
             {
-                codeTure = "'1'";
+                finishState = "'1'";
             }
             else
             {
-                codeTure = "'0'";
+                finishState = "'0'";
             }
 
             // This call opens nothing new, so the loop keeps using the connection opened above.
             if (bExistInPrizeTB(prizeCode)) //exist, update
             {
-                m_sql.UpdateValues("myPrize_tb", new[] { "finish_state" }, new[] { codeTure}, "prize_code", "=", "'"+ SQLiteHelper.EscapeSql(prizeCode) +"'");
+                m_sql.UpdateValues("myPrize_tb", new[] { "finish_state" }, new[] { finishState}, "prize_code", "=", "'"+ SQLiteHelper.EscapeSql(prizeCode) +"'");
             }
             else
             {
-                string prizeCodeNew = prizeCode.Split('_')[1];
+                string prizeName = prizeCode.Split('_')[1];
                 // Column order: name, prize_code, type, chapterNum, levelNum, finish_state.
-                m_sql.InsertValues("myPrize_tb", new[] { "'"+ SQLiteHelper.EscapeSql(prizeCodeNew) + "'", "'" + SQLiteHelper.EscapeSql(prizeCode) + "'", "'" + SQLiteHelper.EscapeSql(code) + "'", chapterNum.ToString(), levelNum.ToString(), codeTure });
+                m_sql.InsertValues("myPrize_tb", new[] { "'"+ SQLiteHelper.EscapeSql(prizeName) + "'", "'" + SQLiteHelper.EscapeSql(prizeCode) + "'", "'" + SQLiteHelper.EscapeSql(prizeType) + "'", chapterNum.ToString(), levelNum.ToString(), finishState });
             }
 
         }

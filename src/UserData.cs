@@ -192,14 +192,14 @@ public class UserData
     {
         string txt = "";
         //扣除等级应得金币
-        int ms = 1000;
-        if (g_money < ms)
+        int lostMoney = 1000;
+        if (g_money < lostMoney)
         {
-            ms = g_money;
+            lostMoney = g_money;
         }
-        // Example: with 600 coins, ms becomes 600, leaving 0; with 2500, ms stays 1000, leaving
-        // 1500.
-        g_money = g_money - ms;
+        // Example: with 600 coins, lostMoney becomes 600, leaving 0; with 2500, lostMoney stays
+        // 1000, leaving 1500.
+        g_money = g_money - lostMoney;
 
         //随机选择物品
         List<string> lossGoodsList = new List<string>();
@@ -236,7 +236,7 @@ public class UserData
             txt += ",　";
         }
 
-        txt += String.Format("强盗在你身上一阵乱搜，你损失<color=green>　{0}</color>。", Global.g_coinChangeToDisplayTxt(ms));
+        txt += String.Format("强盗在你身上一阵乱搜，你损失<color=green>　{0}</color>。", Global.g_coinChangeToDisplayTxt(lostMoney));
 
         writeData();
         return txt;

@@ -31,20 +31,20 @@ public class bookWin : MonoBehaviour
         // Three items per row; the height is rows times 250 plus one spare row, e.g. 7 items gives
         // 7 / 3 * 250 + 250 = 750.
         GameObject.Find("Canvas/bookWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content").transform.GetComponent<RectTransform>().sizeDelta = new Vector2(702, m_bookList.Count / 3 * itemHeight + itemHeight);
-        Vector3 newVector = new Vector3(-600, 0, 0);
+        Vector3 firstPanelPosition = new Vector3(-600, 0, 0);
         // The template item in the content is cloned for each entry, never bound itself, and
         // hidden afterwards.
-        GameObject prefabB = GameObject.Find("Canvas/bookWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content/bookPatch");
+        GameObject templatePatch = GameObject.Find("Canvas/bookWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content/bookPatch");
         for (int i = 0; i < m_bookList.Count; i++)
         {
-            GameObject newObjectB = Instantiate(prefabB, prefabB.transform.position, Quaternion.Euler(0, 0, 0), prefabB.transform.parent);
-            newObjectB.transform.GetComponent<RectTransform>().localPosition = newVector;
+            GameObject newPatch = Instantiate(templatePatch, templatePatch.transform.position, Quaternion.Euler(0, 0, 0), templatePatch.transform.parent);
+            newPatch.transform.GetComponent<RectTransform>().localPosition = firstPanelPosition;
             // Column from i % 3 and row from i / 3; item 4 sits at (-350, -250).
-            newObjectB.transform.GetComponent<RectTransform>().localPosition += new Vector3(itemWidth * (i % 3), -itemHeight * (i / 3), 0);
+            newPatch.transform.GetComponent<RectTransform>().localPosition += new Vector3(itemWidth * (i % 3), -itemHeight * (i / 3), 0);
 
-            newObjectB.transform.GetComponent<bookPatch>().bindBookItem(m_bookList[i]);
+            newPatch.transform.GetComponent<bookPatch>().bindBookItem(m_bookList[i]);
         }
-        prefabB.SetActive(false);
+        templatePatch.SetActive(false);
     }
 
     public void showBookDetail(Prize_ITEM item)

@@ -29,18 +29,18 @@ public class cygsWin : MonoBehaviour
         int itemHeight = 250;
         // Content height: a 250 row per three items plus one spare row; 3 items give 500.
         GameObject.Find("Canvas/cygsWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content").transform.GetComponent<RectTransform>().sizeDelta = new Vector2(702, m_cygsList.Count / 3 * itemHeight + itemHeight);
-        Vector3 newVector = new Vector3(-600, 0, 0);
-        GameObject prefabB = GameObject.Find("Canvas/cygsWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content/cygsPatch");
+        Vector3 firstPanelPosition = new Vector3(-600, 0, 0);
+        GameObject templatePatch = GameObject.Find("Canvas/cygsWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content/cygsPatch");
         for (int i = 0; i < m_cygsList.Count; i++)
         {
-            GameObject newObjectB = Instantiate(prefabB, prefabB.transform.position, Quaternion.Euler(0, 0, 0), prefabB.transform.parent);
-            newObjectB.transform.GetComponent<RectTransform>().localPosition = newVector;
+            GameObject newPatch = Instantiate(templatePatch, templatePatch.transform.position, Quaternion.Euler(0, 0, 0), templatePatch.transform.parent);
+            newPatch.transform.GetComponent<RectTransform>().localPosition = firstPanelPosition;
             // Item i goes to column i % 3 and row i / 3, starting from x -600.
-            newObjectB.transform.GetComponent<RectTransform>().localPosition += new Vector3(itemWidth * (i % 3), -itemHeight * (i / 3), 0);
+            newPatch.transform.GetComponent<RectTransform>().localPosition += new Vector3(itemWidth * (i % 3), -itemHeight * (i / 3), 0);
 
-            newObjectB.transform.GetComponent<cygsPatch>().bindCYGSItem(m_cygsList[i]);
+            newPatch.transform.GetComponent<cygsPatch>().bindCYGSItem(m_cygsList[i]);
         }
-        prefabB.SetActive(false);
+        templatePatch.SetActive(false);
     }
 
     public void showCYGSDetail(Prize_ITEM item)

@@ -25,26 +25,26 @@ public class goodsWin : MonoBehaviour
 	public void showGoodsName()
     {
         m_goodsList = UserDBHandler.getPrizeItemListByType("goods");
-        int itemHeight = 250;
         int itemWidth = 250;
+        int itemHeight = 250;
         // One row per three items by integer division, plus one more: 7 items give 2*250+250 =
         // 750.
         GameObject.Find("Canvas/goodsWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content").transform.GetComponent<RectTransform>().sizeDelta
-            = new Vector2(702, (m_goodsList.Count / 3) * itemWidth + itemWidth);
+            = new Vector2(702, (m_goodsList.Count / 3) * itemHeight + itemHeight);
         Vector3 firstPanelPosition = new Vector3(-600, 0, 0);
 
-        GameObject parentPanel = GameObject.Find("Canvas/goodsWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content/goodsPatch");
+        GameObject templatePatch = GameObject.Find("Canvas/goodsWin/rect/bottom_Panel/ScrollViewVertical/Viewport/Content/goodsPatch");
         for (int i = 0; i < m_goodsList.Count; i++)
         {
-            GameObject go = Instantiate(parentPanel, parentPanel.transform.position, Quaternion.Euler(0, 0, 0), parentPanel.transform.parent);
-            go.transform.GetComponent<RectTransform>().localPosition = firstPanelPosition;
-            RectTransform rt = go.transform.GetComponent<RectTransform>();
+            GameObject newPatch = Instantiate(templatePatch, templatePatch.transform.position, Quaternion.Euler(0, 0, 0), templatePatch.transform.parent);
+            newPatch.transform.GetComponent<RectTransform>().localPosition = firstPanelPosition;
+            RectTransform rt = newPatch.transform.GetComponent<RectTransform>();
             // Column is i % 3 and row is i / 3, so item 4 sits 250 right of and 250 below the
             // first.
-            rt.localPosition += new Vector3(itemHeight * (i % 3), (-1) * itemWidth * (i / 3), 0);
-            go.transform.GetComponent<goodsPatch>().bindGoodsItem(m_goodsList[i]);
+            rt.localPosition += new Vector3(itemWidth * (i % 3), (-1) * itemHeight * (i / 3), 0);
+            newPatch.transform.GetComponent<goodsPatch>().bindGoodsItem(m_goodsList[i]);
         }
-        parentPanel.SetActive(false);
+        templatePatch.SetActive(false);
     }
 	public void showGoodsDetail(Prize_ITEM item)
 	{
