@@ -13,7 +13,7 @@ public class GM_PP : MonoBehaviour
   public int m_allTime;
   public DragBox m_currDragBox = null;
   public List<GameObject> m_currDragSelCellList = null;
-  string m_ss = "";
+  string m_sentence = "";
   char[] m_biaoDianSymbol = new char[] {'《','》','!','！','?','?','？',':','：','、','。','，','；',',','.',';'};
   List<string> m_spliteList = new List<string>();
   public List<GameObject> m_optBoxList = new List<GameObject>();
@@ -73,7 +73,7 @@ public class GM_PP : MonoBehaviour
 
   void showNpcDialog()
   {
-    GameObject go = Instantiate(Resources.Load("prefabs/StoryDLG") as GameObject) as GameObject;
+    GameObject go = Instantiate(Resources.Load("prefabs/StoryDLG") as GameObject);
     go.transform.parent = GameObject.Find("Canvas").transform;
     go.transform.localScale = Vector3.one;
     go.transform.localPosition = new Vector3(0, 0, 0);
@@ -89,7 +89,7 @@ public class GM_PP : MonoBehaviour
   }
 
   /// <summary>
-  /// The order matters. spliteStr sets m_ss and m_spliteList, which cells, boxes, treasure and
+  /// The order matters. spliteStr sets m_sentence and m_spliteList, which cells, boxes, treasure and
   /// placement all read. Treasure must be set before the boxes are shuffled into place.
   /// </summary>
   void newQuestion(int index)
@@ -147,7 +147,7 @@ public class GM_PP : MonoBehaviour
   }
 
   /// <summary>
-  /// Creates one cell per character of m_ss, including punctuation, in rows of 8 spaced 80 units.
+  /// Creates one cell per character of m_sentence, including punctuation, in rows of 8 spaced 80 units.
   /// Character 9 lands at column 1, row 1.
   /// </summary>
   void createGridCells()
@@ -160,8 +160,8 @@ public class GM_PP : MonoBehaviour
 
     int offsetX = 80;
     int offsetY = 80;
-    int lineNum = 8;
-    for (int i = 0; i < m_ss.Length; i++)
+    int lineNum = OneLine_NUM;
+    for (int i = 0; i < m_sentence.Length; i++)
     {
 
       GameObject ins = GameObject.Instantiate(prefab, prefab.transform.position, Quaternion.Euler(0, 0, 0), panel);
@@ -169,7 +169,7 @@ public class GM_PP : MonoBehaviour
 
       ins.transform.localPosition = Origin + new Vector3((i % lineNum) * offsetX, 0 - (i / lineNum) * offsetY, 0);
 
-      ins.transform.GetComponent<PP_Cell>().init(bIsBiaoDianSymbol(m_ss[i]), m_ss[i].ToString(), i);
+      ins.transform.GetComponent<PP_Cell>().init(bIsBiaoDianSymbol(m_sentence[i]), m_sentence[i].ToString(), i);
 
       m_cellList.Add(ins);
     }
@@ -292,16 +292,16 @@ public class GM_PP : MonoBehaviour
   {
     int OptBoxNum = m_optBoxList.Count;
     int[] indexArr = new int[OptBoxNum];
-    int randI;
-    for (randI = 0; randI < OptBoxNum; randI++)
+    int boxIndex;
+    for (boxIndex = 0; boxIndex < OptBoxNum; boxIndex++)
     {
-      indexArr[randI] = randI;
+      indexArr[boxIndex] = boxIndex;
     }
     Global.g_randomArr(ref indexArr, OptBoxNum);
-    int i = m_questionIndex;
-    if (i < m_rawMapData.prizeList.Count && i < m_optBoxList.Count)
+    int questionIndex = m_questionIndex;
+    if (questionIndex < m_rawMapData.prizeList.Count && questionIndex < m_optBoxList.Count)
     {
-      m_optBoxList[indexArr[i]].GetComponent<DragBox>().setTreasure(m_rawMapData.prizeList[i]);
+      m_optBoxList[indexArr[questionIndex]].GetComponent<DragBox>().setTreasure(m_rawMapData.prizeList[questionIndex]);
     }
   }
 
@@ -321,7 +321,7 @@ public class GM_PP : MonoBehaviour
     }
     Global.g_randomArr(ref randomIndex, OptBoxNum);
     Vector3 Origin = new Vector3(-276, -50, 0);
-    int indexOfBigBox = 0;
+    int slotIndex = 0;
 
     for (i = 0; i < m_optBoxList.Count; i++)
     {
@@ -333,23 +333,23 @@ public class GM_PP : MonoBehaviour
       int xGridOff = 0;
       int yGridOff = 0;
       // Packs boxes into rows of 8 slots. A box that would wrap past the row end starts the next
-      // row instead. With indexOfBigBox 6 and len 3, (9 % 8 = 1) < 6, so the box moves to row+1,
+      // row instead. With slotIndex 6 and len 3, (9 % 8 = 1) < 6, so the box moves to row+1,
       // column 0, and the index jumps to 8.
       int lineNumWithOffset = lineNum + 1;
-      xGridOff = indexOfBigBox % lineNumWithOffset;
-      yGridOff = indexOfBigBox / lineNumWithOffset;
-      if ((indexOfBigBox + len) % lineNumWithOffset < (indexOfBigBox % lineNumWithOffset))
+      xGridOff = slotIndex % lineNumWithOffset;
+      yGridOff = slotIndex / lineNumWithOffset;
+      if ((slotIndex + len) % lineNumWithOffset < (slotIndex % lineNumWithOffset))
       {
         xGridOff = 0;
         yGridOff += 1;
-        int offset = lineNumWithOffset - indexOfBigBox % lineNumWithOffset;
-        indexOfBigBox += offset;
+        int offset = lineNumWithOffset - slotIndex % lineNumWithOffset;
+        slotIndex += offset;
       }
 
       // Shifts the box by half its extra width so a multi-cell box is centred over the slots it
       // covers.
       go.transform.localPosition = Origin + new Vector3(offsetItemX * (xGridOff + 0.5f * (len - 1)), 0 - yGridOff * offsetItemY, 0);
-      indexOfBigBox = indexOfBigBox + len;
+      slotIndex = slotIndex + len;
     }
   }
 
@@ -361,9 +361,8 @@ public class GM_PP : MonoBehaviour
   void spliteStr(string rawStr)
   {
 
-    m_ss = rawStr.Replace(" ", "");
-    char[] sep = m_biaoDianSymbol;
-    string[] arrs = m_ss.Split(sep);
+    m_sentence = rawStr.Replace(" ", "");
+    string[] arrs = m_sentence.Split(m_biaoDianSymbol);
     int min = 1;
     int max = 4;
     //splite to section
@@ -398,9 +397,9 @@ public class GM_PP : MonoBehaviour
 
     // Gives each punctuation mark a 1-length chunk at its own offset. The chunk is inserted where
     // the running sum equals the mark's index, or appended when the mark is last.
-    for (int i = 0; i < m_ss.Length; i++)
+    for (int i = 0; i < m_sentence.Length; i++)
     {
-      if (bIsBiaoDianSymbol(m_ss[i]))
+      if (bIsBiaoDianSymbol(m_sentence[i]))
       {
         int sec = 0;
         bool bInsert = false;
@@ -451,7 +450,7 @@ public class GM_PP : MonoBehaviour
     }
 
     // Keeps the full list including punctuation chunks, because getTipStr walks it in step with
-    // m_ss.
+    // m_sentence.
     m_spliteSectionLenList = curSpliteList;
 
     m_spliteList.Clear();
@@ -460,12 +459,12 @@ public class GM_PP : MonoBehaviour
     {
 
       // Punctuation chunks are skipped because their cells are pre-filled by PP_Cell.init.
-      if (bIsBiaoDianSymbol(m_ss.Substring(index, curSpliteList[i])[0]))
+      if (bIsBiaoDianSymbol(m_sentence.Substring(index, curSpliteList[i])[0]))
       {
 
       }
       else
-        m_spliteList.Add(m_ss.Substring(index, curSpliteList[i]));
+        m_spliteList.Add(m_sentence.Substring(index, curSpliteList[i]));
 
       index += curSpliteList[i];
     }
@@ -494,7 +493,7 @@ public class GM_PP : MonoBehaviour
       str += m_cellList[i].transform.GetComponent<PP_Cell>().m_fillTxt;
     }
 
-    if (str == m_ss)
+    if (str == m_sentence)
     {
  
       if (m_questionIndex == 0)
@@ -528,8 +527,7 @@ public class GM_PP : MonoBehaviour
       {
         m_prizeGotList.Add(m_optBoxList[i].GetComponent<DragBox>().getTreasureCode());
         GameObject t = m_optBoxList[i].transform.Find("treasure").gameObject;
-        float factor = 0.7f;
-        t.transform.DOScale(factor, 1);
+        t.transform.DOScale(0.7f, 1);
         t.transform.SetParent(GameObject.Find("Canvas/TitlePanel").transform);
         t.transform.DOLocalMove(new Vector3(-200 + offset * 90, 0, 0), 1);
 
@@ -552,10 +550,10 @@ public class GM_PP : MonoBehaviour
 
     GameObject ori = GameObject.Find("Canvas/GridPanel/miscPanel/textItem");
     GameObject parent = GameObject.Find("Canvas/GridPanel/miscPanel/Panel");
-    for (int i = 0; i < m_ss.Length; i++)
+    for (int i = 0; i < m_sentence.Length; i++)
     {
       GameObject ins = GameObject.Instantiate(ori, ori.transform.position, Quaternion.Euler(0, 0, 0), parent.transform);
-      ins.GetComponent<Text>().text = "" + m_ss[i];
+      ins.GetComponent<Text>().text = "" + m_sentence[i];
       float t = Random.Range(1f, 3f);
       ins.transform.DOLocalMove(m_cellList[i].transform.localPosition, t);
     }
@@ -589,7 +587,7 @@ public class GM_PP : MonoBehaviour
       return;
     m_remainTime--;
     // The slider shows elapsed time as a percentage. With 40 of 100 seconds left, the value is 60.
-    GameObject.Find("Canvas/TitlePanel/MPSlider").GetComponent<Slider>().value = 100 - (float)m_remainTime / (float)m_allTime * 100;
+    GameObject.Find("Canvas/TitlePanel/MPSlider").GetComponent<Slider>().value = 100 - (float)m_remainTime / m_allTime * 100;
 
     // Fires once, because showFailDlg cancels the repeating OnTime before it could reach 0 again.
     if (m_remainTime == 0)
@@ -609,7 +607,7 @@ public class GM_PP : MonoBehaviour
 
   void showCloudDLG()
   {
-    GameObject go = Instantiate(Resources.Load("prefabs/CLOUD_DLG") as GameObject) as GameObject;
+    GameObject go = Instantiate(Resources.Load("prefabs/CLOUD_DLG") as GameObject);
     go.transform.parent = GameObject.Find("Canvas").transform;
     go.transform.localScale = Vector3.one;
     go.transform.localPosition = new Vector3(0, 0, 0);
@@ -647,13 +645,13 @@ public class GM_PP : MonoBehaviour
       {
         break;
       }
-      if (bIsBiaoDianSymbol(m_ss.Substring(indexChar, m_spliteSectionLenList[indexGet])[0]))
+      if (bIsBiaoDianSymbol(m_sentence.Substring(indexChar, m_spliteSectionLenList[indexGet])[0]))
       {
-        str = str + " " + m_ss.Substring(indexChar, m_spliteSectionLenList[indexGet]);
+        str = str + " " + m_sentence.Substring(indexChar, m_spliteSectionLenList[indexGet]);
       }
       else
       {
-        str = str + " " + m_ss.Substring(indexChar, m_spliteSectionLenList[indexGet]);
+        str = str + " " + m_sentence.Substring(indexChar, m_spliteSectionLenList[indexGet]);
         count++;
       }
 

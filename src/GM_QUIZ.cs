@@ -65,18 +65,18 @@ public class GM_QUIZ : MonoBehaviour {
 	/// </summary>
 	bool checkTask(out string taskStr, out string unFinishStr)
 	{
-		bool bret = true;
+		bool bAllCollected = true;
 		taskStr = "";
 		unFinishStr = "";
 		for (int i = 0; i < m_rawMapData.taskItemList.Count; ++i) {
 			string showStr = "";
 			if (!UserDBHandler.checkItemInPrizeTB (m_rawMapData.taskItemList [i], ref showStr)) {
 				unFinishStr = unFinishStr + showStr + "  ";
-				bret = false;
+				bAllCollected = false;
 			}
 			taskStr = taskStr + showStr + "  ";
 		}
-		return bret;
+		return bAllCollected;
     }
 
 	public void OnReturnClick()
@@ -120,12 +120,12 @@ public class GM_QUIZ : MonoBehaviour {
 
 		paper.transform.DOLocalMove(oldPos, 0.3f, false);
 		Global.g_playSound ("quiz_zhankai");
-		int numTiMu = m_rawMapData.dataList [m_currIndex].opts.Length;
+		int optNum = m_rawMapData.dataList [m_currIndex].opts.Length;
 		// Four option slots always; slots past the question's option count are hidden. Options
 		// beyond four are never shown.
 		for (int i = 0; i < 4; ++i) {
 			GameObject optBtn = GameObject.Find ("Canvas/optPanel/answer/item" + (i + 1));
-			if (i < numTiMu) {
+			if (i < optNum) {
 				optBtn.SetActive(true);
 				optBtn.transform.Find ("Text").GetComponent<Text> ().text = m_rawMapData.dataList[m_currIndex].opts[i];
 				// Answers longer than 15 characters use the smaller font to fit the button.
@@ -263,7 +263,7 @@ public class GM_QUIZ : MonoBehaviour {
 		Slider mpSlider = GameObject.Find ("Canvas/titlePanel/MPSlider").GetComponent<Slider> ();
 		// The slider fills as time drains: 150 of 200 seconds left with max 200 gives 200 -
 		// 0.75*200 = 50.
-		mpSlider.value = mpSlider.maxValue - ((float)m_remainTime/(float)m_allTime) * mpSlider.maxValue;
+		mpSlider.value = mpSlider.maxValue - ((float)m_remainTime/m_allTime) * mpSlider.maxValue;
 		if (m_remainTime == 0) {
 			CancelInvoke ("OnTime");
         }

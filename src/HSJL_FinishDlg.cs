@@ -152,12 +152,11 @@ public class HSJL_FinishDlg : MonoBehaviour
         m_prizeCodeList = gotPrizeList;
 
 
-        var prefItem = m_prebPrizeItem;
         for (var i = 0; i < m_prizeCodeList.Count; i++)
         {
             var key = m_prizeCodeList[i];
             GameObject tmpObj;
-            tmpObj = Instantiate(prefItem);
+            tmpObj = Instantiate(m_prebPrizeItem);
             tmpObj.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
             tmpObj.transform.localScale = new Vector3(1, 1, 1);
             // Items sit 200 units apart from the left, so the third one is at x = 400.

@@ -119,7 +119,6 @@ public class JL_FinishDlg : MonoBehaviour
 
         GameObject.Find("Canvas/FINISH_DLG/prize_show/memo").GetComponent<Text>().text = memoText;
 
-        GameObject prizeTemplate;
         if (gotPrizeList.Count > 0)
         {
             //标题
@@ -135,12 +134,11 @@ public class JL_FinishDlg : MonoBehaviour
         }
 
         m_prizeCodeList = gotPrizeList;
-        prizeTemplate = m_prebPrizeItem;
 
         for (int i = 0; i < m_prizeCodeList.Count; i++)
         {
             string code = m_prizeCodeList[i];
-            GameObject prizeItem = Instantiate(prizeTemplate);
+            GameObject prizeItem = Instantiate(m_prebPrizeItem);
             prizeItem.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
             prizeItem.transform.localScale = new Vector3(1, 1, 1);
             // Items are laid out in a row 200 units apart, with the first at x = 0.

@@ -32,8 +32,8 @@ public class MapData_QUIZ
 			m.prizeList.Add (prize.ToString ());
 		}
 
-		foreach (JToken prize in o["taskItem"]) {
-			m.taskItemList.Add (prize.ToString ());
+		foreach (JToken taskItem in o["taskItem"]) {
+			m.taskItemList.Add (taskItem.ToString ());
 		}
 
 		//解析剧情数据

@@ -23,7 +23,7 @@ public class PP_Cell : MonoBehaviour
 
   /// <summary>
   /// Punctuation cells are filled at creation with their own character, so the player never has to
-  /// place them and checkFinish still matches m_ss.
+  /// place them and checkFinish still matches m_sentence.
   /// </summary>
   public void init(bool bIsBiaoDianSymbol, string txt,int index)
   {

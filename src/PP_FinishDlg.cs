@@ -157,10 +157,9 @@ public class PP_FinishDlg : MonoBehaviour {
 			return;
 		}
 		m_prizeCodeList = gotPrizeList;
-		GameObject prebPrizeItem = m_prebPrizeItem;
 		for (int i = 0; i< m_prizeCodeList.Count; ++i) {
 			string prizeCode = m_prizeCodeList[i];
-			GameObject newItem = GameObject.Instantiate (prebPrizeItem);
+			GameObject newItem = GameObject.Instantiate (m_prebPrizeItem);
 			newItem.transform.SetParent (GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
 			newItem.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
 			// Prize icons sit 200 units apart left to right; many prizes will run past the panel

@@ -129,10 +129,9 @@ public class QUIZ_FinishDlg : MonoBehaviour {
 			return;
 		}
 		m_prizeCodeList = gotPrizeList;
-		GameObject prebPrizeItem = m_prebPrizeItem;
 		for (int i = 0; i< m_prizeCodeList.Count; ++i) {
 			string prizeCode = m_prizeCodeList[i];
-			GameObject newItem = GameObject.Instantiate (prebPrizeItem);
+			GameObject newItem = GameObject.Instantiate (m_prebPrizeItem);
 			newItem.transform.SetParent (GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
 			newItem.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
 			newItem.transform.localPosition = new Vector3(200.0f* i, -10, 0.0f);

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class QUIZ_disableDLG : MonoBehaviour {
 
 	string m_taskStr;
-	string m_finishStr;
+	string m_unfinishStr;
 	void Start () {
 	}
 	
@@ -26,13 +26,13 @@ public class QUIZ_disableDLG : MonoBehaviour {
 	/// <summary>
 	/// picPath is loaded as a Sprite from Resources.
 	/// </summary>
-	public void init(string picPath, string taskStr, string finishStr)
+	public void init(string picPath, string taskStr, string unfinishStr)
 	{
 		m_taskStr = taskStr;
-		m_finishStr = finishStr;
+		m_unfinishStr = unfinishStr;
 		gameObject.transform.Find ("rect/des_pic").GetComponent<Image> ().overrideSprite = Resources.Load (picPath,typeof(Sprite)) as Sprite;
 		gameObject.transform.Find ("rect/dialog/need/Text").GetComponent<Text> ().text = taskStr;
-		gameObject.transform.Find ("rect/dialog/finish/Text").GetComponent<Text> ().text = finishStr;
+		gameObject.transform.Find ("rect/dialog/finish/Text").GetComponent<Text> ().text = unfinishStr;
     }
 
 	public void OnRoleBtn()

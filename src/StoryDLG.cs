@@ -74,7 +74,7 @@ public class StoryDLG : MonoBehaviour
             // Typing lasts one second per ten characters, so a 30-character line types out over 3
             // seconds.
             float gap = m_dlgData.m_dialogList[index].m_content.Length / 10f;
-            mtt = diatext.GetComponent<Text>().DOText(m_dlgData.m_dialogList[index].m_content, (float)gap);
+            mtt = diatext.GetComponent<Text>().DOText(m_dlgData.m_dialogList[index].m_content, gap);
         }
 
         // An empty path leaves the previous line's picture in place.

@@ -66,19 +66,18 @@ public class XXL_FinishDlg : MonoBehaviour {
         GameObject.Find("Canvas/FINISH_DLG/prize_show/memo").GetComponent<Text>().text = showContent;
 
         if(gotPrizeList.Count > 0) {
-            string zxuanshu = string.Format("学识+{0}", gotPrizeList.Count);
-            GameObject.Find("Canvas/FINISH_DLG/prize_show/prizeText").GetComponent<Text>().text = zxuanshu;
+            string knumTxt = string.Format("学识+{0}", gotPrizeList.Count);
+            GameObject.Find("Canvas/FINISH_DLG/prize_show/prizeText").GetComponent<Text>().text = knumTxt;
         } else if(gotPrizeList.Count <= 0) {
             GameObject.Find("Canvas/FINISH_DLG/prize_show/Text").GetComponent<Text>().text = "你成功收集了所要求的成语精灵，脸上露出得意的神色。";
             GameObject.Find("Canvas/FINISH_DLG/prize_show/prizeText").GetComponent<Text>().text = "";
             return;
         }
         m_prizeCodeList = gotPrizeList;
-        GameObject prebPrizeItem = m_prebPrizeItem;
         for(int i = 0; i < m_prizeCodeList.Count; i++) {
             string prizeCode = m_prizeCodeList[i];
 
-            GameObject goPrizeItem = GameObject.Instantiate(prebPrizeItem);
+            GameObject goPrizeItem = GameObject.Instantiate(m_prebPrizeItem);
             goPrizeItem.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
             goPrizeItem.transform.localScale = new Vector3(1f, 1f, 1f);
             // Items are laid out in a row, 200 units apart.
