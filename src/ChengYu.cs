@@ -16,9 +16,8 @@ public class ChengYu
 
     public string genOptStrs(int allStrNum)
     {
-        string Arr = "";
-        string AllStr = "";
-        AllStr = this.Name;
+        string result = "";
+        string AllStr = this.Name;
 
         // A count below the name's length adds no decoys; for example, 24 with a four-character
         // name adds 20.
@@ -42,9 +41,9 @@ public class ChengYu
 
         for (int i = 0; i < iLen; i++)
         {
-            Arr += AllStr.Substring(arrOut[i], 1);
+            result += AllStr.Substring(arrOut[i], 1);
         }
 
-        return Arr;
+        return result;
     }
 }

@@ -46,7 +46,7 @@ public class GM_JL : MonoBehaviour
     public bool mOptListMoving = true;
     int mOptListState = 1;
 
-    int m_lifeTime = 4;
+    int m_lifeNum = 4;
     static float start_speed = 20, end_speed = 40;
     static float normal_speed = 0.5f;
     public List<ChengYu_JL> m_currChengyuList = new List<ChengYu_JL>();
@@ -142,10 +142,10 @@ public class GM_JL : MonoBehaviour
     {
         Vector2 canvasSize = GameObject.Find("Canvas").GetComponent<RectTransform>().sizeDelta;
         Vector3 fireNpcPos = GameObject.Find("GameManager/NPCFire").transform.position;
-        Vector2 tmpPos = Camera.main.WorldToScreenPoint(fireNpcPos);
+        Vector2 screenPos = Camera.main.WorldToScreenPoint(fireNpcPos);
         Vector2 offset;
-        offset.x = tmpPos.x - Screen.width/2;
-        offset.y =  tmpPos.y - Screen.height/2;
+        offset.x = screenPos.x - Screen.width/2;
+        offset.y =  screenPos.y - Screen.height/2;
 
         Vector2 finalPos;
         finalPos.x = offset.x / Screen.width * canvasSize.x;
@@ -227,45 +227,45 @@ public class GM_JL : MonoBehaviour
     {
         #region 字符相关
         string mapCode = m_rawMapData.mapStr;
-        string charArr = "";
+        string cyChars = "";
         for (int i = 0; i < m_currChengyuList.Count; i++)
         {
             if (i == m_currChengyuList.Count - 1)
             {
-                charArr += m_currChengyuList[i].mChengYu.Name;
+                cyChars += m_currChengyuList[i].mChengYu.Name;
             }else
             {
-                charArr += m_currChengyuList[i].mChengYu.Name.Substring(0,3);
+                cyChars += m_currChengyuList[i].mChengYu.Name.Substring(0,3);
             }
         }
 
-        List<string> tmpList = new List<string>();
-        for (int i = 0; i < charArr.Length; i++)
+        List<string> gapChars = new List<string>();
+        for (int i = 0; i < cyChars.Length; i++)
         {
             if (mapCode[i] == '0') 
             {
-                tmpList.Add(charArr[i].ToString());
+                gapChars.Add(cyChars[i].ToString());
             }
         }
-        int originCount = tmpList.Count;
-        int[] originArr = new int[originCount];
-        for (int i = 0; i < originCount; i++)
+        int gapCount = gapChars.Count;
+        int[] originArr = new int[gapCount];
+        for (int i = 0; i < gapCount; i++)
         {
             originArr[i] = i;
         }
-        Global.g_randomArr(ref originArr, originCount);
+        Global.g_randomArr(ref originArr, gapCount);
         #endregion
         #region 界面显示相关
         Vector3 tempVec = new Vector3(-320, 80, 0);
         int offset = 71;
         GameObject otherContainer = GameObject.Find("Canvas/gm_ctrl");
         GameObject objMold = Resources.Load("prefabs/opt") as GameObject;
-        for (int i = 0; i < originCount; i++)
+        for (int i = 0; i < gapCount; i++)
         {
             GameObject obj = GameObject.Instantiate(objMold);
             obj.transform.SetParent(otherContainer.transform, false);
             obj.transform.localPosition = tempVec + new Vector3((i % 10 * offset), 0 - i / 10 * offset, 0);
-            obj.transform.Find("Text").GetComponent<Text>().text = tmpList[originArr[i]];
+            obj.transform.Find("Text").GetComponent<Text>().text = gapChars[originArr[i]];
         }
 
 
@@ -284,15 +284,14 @@ public class GM_JL : MonoBehaviour
     {
         GameObject obj = GameObject.Instantiate(mBallMold);
         obj.transform.parent = ballContainer;
-        Ball ball = new Ball(obj);
-        return ball;
+        return new Ball(obj);
     }
     void createAllOptBalls()
     {
         #region 字符相关
 
         string mapCode = m_rawMapData.mapStr;
-        string charArr = "";
+        string cyChars = "";
         for (int i = 0; i < m_currChengyuList.Count; i++)
         {
             // The character string must line up with mapStr in createAllBalls. In "jl_jl" each
@@ -302,34 +301,34 @@ public class GM_JL : MonoBehaviour
             {
                 if (i == m_currChengyuList.Count - 1)
                 {
-                    charArr += m_currChengyuList[i].mChengYu.Name;
+                    cyChars += m_currChengyuList[i].mChengYu.Name;
                 }else
                 {
-                    charArr += m_currChengyuList[i].mChengYu.Name.Substring(0,3);
+                    cyChars += m_currChengyuList[i].mChengYu.Name.Substring(0,3);
                 }
             }else if(m_rawMapData.taskType == "jl_other")
             {
-                charArr += m_currChengyuList[i].mChengYu.Name;
+                cyChars += m_currChengyuList[i].mChengYu.Name;
             }
         }
 
-        List<string> tmpList = new List<string>();
-        for (int i = 0; i < charArr.Length; i++)
+        List<string> gapChars = new List<string>();
+        for (int i = 0; i < cyChars.Length; i++)
         {
             // Each '0' position is a gap, and its character becomes one selectable option ball.
             // The options are then shown in a shuffled order.
             if (mapCode[i] == '0') 
             {
-                tmpList.Add(charArr[i].ToString());
+                gapChars.Add(cyChars[i].ToString());
             }
         }
-        int originCount = tmpList.Count;
-        int[] originArr = new int[originCount];
-        for (int i = 0; i < originCount; i++)
+        int gapCount = gapChars.Count;
+        int[] originArr = new int[gapCount];
+        for (int i = 0; i < gapCount; i++)
         {
             originArr[i] = i;
         }
-        Global.g_randomArr(ref originArr, originCount);
+        Global.g_randomArr(ref originArr, gapCount);
         #endregion
         #region 界面显示相关
         Vector3 tempVec = new Vector3(-3, 0, 0);
@@ -337,7 +336,7 @@ public class GM_JL : MonoBehaviour
         GameObject objMold = Resources.Load("prefabs/optBall") as GameObject;
         mOptBallList.Clear();
         mOptBallListBackup.Clear();
-        for (int i = 0; i < originCount; i++)
+        for (int i = 0; i < gapCount; i++)
         {
             GameObject obj = GameObject.Instantiate(objMold);
             BoxOpt opt = obj.GetComponent<BoxOpt>();
@@ -348,7 +347,7 @@ public class GM_JL : MonoBehaviour
                 opt.setMyActive(false);
             }
             opt.processIndex = 0;
-            obj.transform.Find("cy").GetComponent<TextMesh>().text= tmpList[originArr[i]];
+            obj.transform.Find("cy").GetComponent<TextMesh>().text= gapChars[originArr[i]];
             mOptBallList.Add(opt);
             mOptBallListBackup.Add(opt);
         }
@@ -438,31 +437,30 @@ public class GM_JL : MonoBehaviour
     {
         if (mSnakeSegment.Count == 0)
         {
-            Ball first = getActiveBall();
-            mSnakeSegment.Add(first);
+            mSnakeSegment.Add(getActiveBall());
             return;
         }
-        var first1 = mSnakeSegment[0];
-        if (first1.IsNotHoleExit())
+        var head = mSnakeSegment[0];
+        if (head.IsNotHoleExit())
         {
             Ball newball = getActiveBall();
             if (newball != null)
             {
                 // A ball entering from the hole is placed one unit behind the current head and
                 // becomes the new head of the first segment.
-                newball.processIndex = first1.processIndex - 1;
-                newball.SetNext(first1);
-                first1.SetPre(newball);
+                newball.processIndex = head.processIndex - 1;
+                newball.SetNext(head);
+                head.SetPre(newball);
                 mSnakeSegment[0] = newball;
-                first1 = newball;
+                head = newball;
             }
         }
 
-        first1.processIndex += Time.deltaTime * mAttackSpeed;
+        head.processIndex += Time.deltaTime * mAttackSpeed;
 
         // Pushes every following ball forward so that adjacent balls stay at least one path unit
         // apart. Example: head at 10.4 and next at 11.0 moves the next ball to 11.4.
-        var ball = first1;
+        var ball = head;
         while (ball.Next != null)
         {
             if (ball.Next.processIndex < ball.processIndex + 1)
@@ -480,11 +478,11 @@ public class GM_JL : MonoBehaviour
             return;
         // In retreat mode the tail of the last segment is pulled backwards, and every earlier ball
         // is pushed back to stay at least one unit behind its successor.
-        var first1 = mSnakeSegment[count - 1].Tail;
+        var tail = mSnakeSegment[count - 1].Tail;
         Ball needRemove = null;
-        first1.processIndex -= Time.deltaTime * mAttackSpeed;
+        tail.processIndex -= Time.deltaTime * mAttackSpeed;
 
-        var ball = first1;
+        var ball = tail;
         while (ball.Pre != null)
         {
             if (ball.Pre.processIndex > ball.processIndex - 1)
@@ -537,11 +535,11 @@ public class GM_JL : MonoBehaviour
         // forward at end_speed and the fail dialog follows after 1.5 seconds.
         if (mSnakeSegment[count - 1].Tail.IsArriveFailurePoint())
         {
-            m_lifeTime--;
+            m_lifeNum--;
             
             loseTreasure();
             updateLifeNumTxt();
-            if(m_lifeTime==0)
+            if(m_lifeNum==0)
             {
                 mAttackSpeed = end_speed;
                 mAttackState = 0;
@@ -559,17 +557,17 @@ public class GM_JL : MonoBehaviour
         }
     }
 
-    void myFunc()
+    void rebuildAllBallListFromTail()
     {
         int count = mSnakeSegment.Count;
         if (count == 0)
             return;
-        var first = mSnakeSegment[count - 1].Tail;
+        var ball = mSnakeSegment[count - 1].Tail;
         mAllBallList.Clear();
-        while (first != null)
+        while (ball != null)
         {
-            mAllBallList.Add(first);
-            first = first.Pre;
+            mAllBallList.Add(ball);
+            ball = ball.Pre;
         }
     }
     void CheckFireBallCross() 
@@ -586,38 +584,38 @@ public class GM_JL : MonoBehaviour
             int ballSegmentCount = mSnakeSegment.Count;
             while (ballSegmentCount-- > 0)
             {
-                var firstBall = mSnakeSegment[ballSegmentCount];
-                while (firstBall != null)
+                var ball = mSnakeSegment[ballSegmentCount];
+                while (ball != null)
                 {
-                    if (fireBall.IsCross(firstBall.getPosition(), ballCrossOffset))
+                    if (fireBall.IsCross(ball.getPosition(), ballCrossOffset))
                     {
                         // A hit counts only on a ball whose gap is still open. A wildcard fills
                         // any open ball, and otherwise the texts must match. On a mismatch the
                         // fire ball is not consumed here, but the segment scan still stops at the
                         // first ball it crosses.
-                        if((fireBall.Type == BallType.wanyong && firstBall.mbFinish == false) ||
-                        (firstBall.getTxt()==fireBall.getTxt() && firstBall.mbFinish == false))
+                        if((fireBall.Type == BallType.wanyong && ball.mbFinish == false) ||
+                        (ball.getTxt()==fireBall.getTxt() && ball.mbFinish == false))
                         {
-                            firstBall.setTxt(firstBall.getTxt());
-                            firstBall.mbFinish = true;
+                            ball.setTxt(ball.getTxt());
+                            ball.mbFinish = true;
                             fireBall.mLinkOptBox.m_bFinish = true;
                             mOptBallList.Remove(fireBall.mLinkOptBox);
                             bool bFinishCy = false;
                             string finishCyTxt = "";
-                            Vector3 firstBallPos = firstBall.getPosition();
+                            Vector3 ballPos = ball.getPosition();
                             int cyIndex = -1;
                             // A shared link ball can complete two idioms at once. cyIndex stacks
                             // their effects one unit apart vertically.
-                            for(int i = 0;i<firstBall.mCYList.Count;i++)
+                            for(int i = 0;i<ball.mCYList.Count;i++)
                             {
-                                if(firstBall.mCYList[i].checkCyFinish())
+                                if(ball.mCYList[i].checkCyFinish())
                                 {
-                                    firstBall.mCYList[i].setCyFinishState();
+                                    ball.mCYList[i].setCyFinishState();
 
-                                    finishCyTxt = firstBall.mCYList[i].mChengYu.Name;
+                                    finishCyTxt = ball.mCYList[i].mChengYu.Name;
                                     bFinishCy = true;
                                     cyIndex++;
-                                    Effect.createJL_CYBomb_Ef(GameHome.GameManager.gameObject.transform, firstBallPos + new Vector3(0,cyIndex,-5),finishCyTxt);
+                                    Effect.createJL_CYBomb_Ef(GameHome.GameManager.gameObject.transform, ballPos + new Vector3(0,cyIndex,-5),finishCyTxt);
                                     updateTaskPanel();
                                     // When the last idiom completes, the game switches to the
                                     // finish animation. The remaining balls in the current loop
@@ -637,14 +635,14 @@ public class GM_JL : MonoBehaviour
                             {
                                 Global.g_playSound("jl_ball_ok");
 
-                                Effect.createJL_BallBomb_Ef(GameHome.GameManager.gameObject.transform, firstBallPos+ new Vector3(0,0,-5));
+                                Effect.createJL_BallBomb_Ef(GameHome.GameManager.gameObject.transform, ballPos+ new Vector3(0,0,-5));
                             }
                             isBomb = true;
                         }
                         break;
                     }
 
-                    firstBall = firstBall.Next;
+                    ball = ball.Next;
                 }
 
                 if (isBomb)
@@ -820,9 +818,9 @@ public class GM_JL : MonoBehaviour
         // position 0 in UpdateFinishBallRender.
         m_ef_finish_ball_posIndex = mAllBallList[0].processIndex;
         m_ef_finish_ball_currInt = -1;
-        GameObject ball = transform.Find("ef_ball_finish").gameObject;
-        ball.SetActive(true);
-        ball.transform.localPosition = mAllBallList[0].getPosition();
+        GameObject finishEffect = transform.Find("ef_ball_finish").gameObject;
+        finishEffect.SetActive(true);
+        finishEffect.transform.localPosition = mAllBallList[0].getPosition();
     }
 
     void UpdateBallAndBallDistance(Ball b)
@@ -871,15 +869,15 @@ public class GM_JL : MonoBehaviour
         {
             if(mOptBallList[i].getMyActiveState())
             {
-                float offset = mOptBallList[i].processIndex + Time.deltaTime * speed;
-                if(offset > (GameHome.g_optPath.Length - 1))
+                float newIndex = mOptBallList[i].processIndex + Time.deltaTime * speed;
+                if(newIndex > (GameHome.g_optPath.Length - 1))
                 {
-                    offset = GameHome.g_optPath.Length - 1.01f;
+                    newIndex = GameHome.g_optPath.Length - 1.01f;
                     mSelectOpt = mOptBallList[i];
                     GameHome.GameManager.setBullet(mSelectOpt);
                     mOptListMoving = false;
                 }
-                mOptBallList[i].processIndex = offset;
+                mOptBallList[i].processIndex = newIndex;
                 mOptBallList[i].UpdateBall();
             }
         }
@@ -913,19 +911,19 @@ public class GM_JL : MonoBehaviour
         {
             if (mOptBallList[i].getMyActiveState())
             {
-                float offset = mOptBallList[i].processIndex + Time.deltaTime * speed;
+                float newIndex = mOptBallList[i].processIndex + Time.deltaTime * speed;
                 // The first option to reach the path end becomes the current bullet, and the list
                 // switches to shooting mode. The 1.01 offset keeps the position strictly inside
                 // the last path segment.
-                if (offset > (GameHome.g_optPath.Length - 1))
+                if (newIndex > (GameHome.g_optPath.Length - 1))
                 {
-                    offset = GameHome.g_optPath.Length - 1.01f;
+                    newIndex = GameHome.g_optPath.Length - 1.01f;
                     mSelectOpt = mOptBallList[i];
                     GameHome.NPCFire.RefreshNewBall();
                     mOptListMoving = false;
                     mOptListState = 2;
                 }
-                mOptBallList[i].processIndex = offset;
+                mOptBallList[i].processIndex = newIndex;
                 mOptBallList[i].UpdateBall();
             }
         }
@@ -981,8 +979,8 @@ public class GM_JL : MonoBehaviour
             showFinishDlg();
             return;
         }
-        GameObject ball= transform.Find("ef_ball_finish").gameObject;
-        ball.transform.localPosition =GameHome.g_jlPath.GetPoint(m_ef_finish_ball_posIndex);
+        GameObject finishEffect= transform.Find("ef_ball_finish").gameObject;
+        finishEffect.transform.localPosition =GameHome.g_jlPath.GetPoint(m_ef_finish_ball_posIndex);
 
         // curr counts the balls passed since the effect started. Every third ball ("jl_jl", where
         // idioms share a ball) or every fourth ball triggers an idiom burst, showing the second
@@ -1005,7 +1003,7 @@ public class GM_JL : MonoBehaviour
                 txt = mAllBallList[curr].mCYList[0].mChengYu.Name;
             }
             
-            Effect.createJL_CYBomb_Ef(GameHome.GameManager.gameObject.transform,ball.transform.localPosition + new Vector3(0, 0, -5), txt);
+            Effect.createJL_CYBomb_Ef(GameHome.GameManager.gameObject.transform,finishEffect.transform.localPosition + new Vector3(0, 0, -5), txt);
         }
     }
     void UpdateBallRender()
@@ -1013,11 +1011,11 @@ public class GM_JL : MonoBehaviour
         int snakeCount = mSnakeSegment.Count;
         while (snakeCount-- > 0)
         {
-            Ball first = mSnakeSegment[snakeCount];
-            while (first != null)
+            Ball ball = mSnakeSegment[snakeCount];
+            while (ball != null)
             {
-                first.UpdateBall();
-                first = first.Next;
+                ball.UpdateBall();
+                ball = ball.Next;
             }
         }
     }
@@ -1053,12 +1051,11 @@ public class GM_JL : MonoBehaviour
             ChengYu_JL cy = new ChengYu_JL();
             cy.mChengYu.Name = arr[i];
 
-            CiTiao value = new CiTiao();
-            value = DBHandler.searchCiTiao(cy.mChengYu.Name);
+            CiTiao ciTiao = DBHandler.searchCiTiao(cy.mChengYu.Name);
 
-            cy.mChengYu.Mean = value.mean;
-            cy.mChengYu.Chuchu = value.chuchu;
-            cy.mChengYu.PinYin = value.pinyin;
+            cy.mChengYu.Mean = ciTiao.mean;
+            cy.mChengYu.Chuchu = ciTiao.chuchu;
+            cy.mChengYu.PinYin = ciTiao.pinyin;
             dataList.Add(cy);
         }
     }
@@ -1076,7 +1073,7 @@ public class GM_JL : MonoBehaviour
     }
     void updateLifeNumTxt()
     {
-        string str = string.Format("剩余圈数："+m_lifeTime);
+        string str = string.Format("剩余圈数："+m_lifeNum);
         GameObject.Find("Canvas/titlePanel/lifeNumTxt").GetComponent<Text>().text = str;
 
     }
@@ -1281,13 +1278,13 @@ public class GM_JL : MonoBehaviour
     public void teaBtnClick()
     {
         // Refused once the last life is lost, since the fail dialog is already on its way.
-        if(UserData.g_teaNum<=0 || m_lifeTime<=0)
+        if(UserData.g_teaNum<=0 || m_lifeNum<=0)
         {
             Global.g_playSound("alert");
             return;
         }
-        // An extra life raises m_lifeTime with no upper limit.
-        m_lifeTime++;
+        // An extra life raises m_lifeNum with no upper limit.
+        m_lifeNum++;
         Global.g_playSound("tea");
         UserData.g_teaNum--;
         PlayerPrefs.SetInt("tea_num",UserData.g_teaNum);

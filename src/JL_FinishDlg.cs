@@ -111,10 +111,10 @@ public class JL_FinishDlg : MonoBehaviour
     {
         string memoText = "你已经收集齐全部的【宝贝】";
         // A zero or negative difference keeps the "all collected" text.
-        int num = prizeList.Count - gotPrizeList.Count;
-        if (num > 0)
+        int missingCount = prizeList.Count - gotPrizeList.Count;
+        if (missingCount > 0)
         {
-            memoText = string.Format("还剩余 {0} 件【宝贝】没有收集到", num);
+            memoText = string.Format("还剩余 {0} 件【宝贝】没有收集到", missingCount);
         }
 
         GameObject.Find("Canvas/FINISH_DLG/prize_show/memo").GetComponent<Text>().text = memoText;
