@@ -190,49 +190,49 @@ public class Box : MonoBehaviour
         /// <summary>
         /// 按类型初始化
         /// </summary>
-        /// <param name="t"></param>
-        public void initByType(BoxType t, string txt)
+        /// <param name="type"></param>
+        public void initByType(BoxType type, string txt)
         {
-            m_type = t;
+            m_type = type;
             m_txt = txt;
             //普通格
-            if (t == BoxType.TYPE_NORMAL)
+            if (type == BoxType.TYPE_NORMAL)
             {
                 setDisplayText(txt);
             }
             //怪物格
-            else if (t == BoxType.TYPE_MONSTER)
+            else if (type == BoxType.TYPE_MONSTER)
             {
                 setDisplayText("");
             }
             //十字消除格
-            else if (t == BoxType.TYPE_BOMB_CROSS) {
+            else if (type == BoxType.TYPE_BOMB_CROSS) {
                 setDisplayText("");
             }
             //宝箱
-            else if (t == BoxType.TYPE_TREASURE)
+            else if (type == BoxType.TYPE_TREASURE)
             {
                 setDisplayText("");
                 //默认
-                string t2 = "cygs";
+                string picName = "cygs";
                 // The prize text picks the chest picture by substring; anything that matches none
                 // keeps the default picture. Note that "goods" maps to the picture named "good".
                 if (txt.Contains("cygs"))
                 {
-                   t2 = "cygs";
+                   picName = "cygs";
                 }
                 else if(txt.Contains("goods")) {
-                    t2 = "good";
+                    picName = "good";
                 }
                 else if (txt.Contains("people"))
                 {
-                    t2 = "people_card";
+                    picName = "people_card";
                 }
                  else if (txt.Contains("book"))
                 {
-                    t2 = "book";
+                    picName = "book";
                 }
-                GetComponent<Image>().sprite = Resources.Load<Sprite>("pic/ui/" + t2);
+                GetComponent<Image>().sprite = Resources.Load<Sprite>("pic/ui/" + picName);
                 gameObject.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
                 // The animator is switched off so state animations can't replace the prize picture
                 // or scale.

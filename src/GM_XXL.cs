@@ -11,14 +11,14 @@ using UnityEngine.SceneManagement;
 
 public class GM_XXL : MonoBehaviour
 {
-    /// <summary>
-    /// Grid size; the bounds in getUnfrozenBlocks assume these 8x8 values.
-    /// </summary>
     public Camera m_guiCamera;
 
     public GameObject m_gridObj;
     public GameObject m_npc; 
 
+    /// <summary>
+    /// Grid size; the bounds in getOccupiedNeighbours assume these 8x8 values.
+    /// </summary>
     public const int GRID_W = 8;
     private const int GRID_H = 8;
 
@@ -149,28 +149,28 @@ public class GM_XXL : MonoBehaviour
     private void createBoxBgs()
     {
         int total = MapData_XXL.gridHeight * MapData_XXL.gridWidth;
-        int w = MapData_XXL.gridWidth;
+        int width = MapData_XXL.gridWidth;
 
         for (int i = 0; i < total; i++)
         {
-            Vector2 vector2 = new Vector2(i % w, i / w);
+            Vector2 cellPos = new Vector2(i % width, i / width);
 
             if (m_rawMapData.mapStr[i] != '0')
             {
                 GameObject bg = Instantiate(Resources.Load("prefabs/boxBg")) as GameObject;
                 bg.transform.SetParent(m_gridObj.transform.Find("gridBg").transform, false);
                 bg.transform.localPosition = new Vector3(
-                    MapData_XXL.offsetx + vector2.x * (MapData_XXL.w + MapData_XXL.gap) + MapData_XXL.w / 2,
-                    MapData_XXL.offsety + vector2.y * (MapData_XXL.h + MapData_XXL.gap) + MapData_XXL.h / 2,
+                    MapData_XXL.offsetx + cellPos.x * (MapData_XXL.w + MapData_XXL.gap) + MapData_XXL.w / 2,
+                    MapData_XXL.offsety + cellPos.y * (MapData_XXL.h + MapData_XXL.gap) + MapData_XXL.h / 2,
                     0);
 
                 Image img = bg.GetComponent<Image>();
                 int type = 1;
                 // Alternates the two background sprites in a checkerboard. Type 1 is used where x
                 // and y have the same parity, type 2 elsewhere.
-                if (vector2.y % 2 == 0)
+                if (cellPos.y % 2 == 0)
                 {
-                    if (vector2.x % 2 == 0)
+                    if (cellPos.x % 2 == 0)
                     {
                         type = 1;
                     }
@@ -181,7 +181,7 @@ public class GM_XXL : MonoBehaviour
                 }
                 else
                 {
-                    if (vector2.x % 2 == 1)
+                    if (cellPos.x % 2 == 1)
                     {
                         type = 1;
                     }
@@ -252,15 +252,13 @@ public class GM_XXL : MonoBehaviour
 
     public void ReadCyFromDB(ref List<ChengYu> dataList)
     {
-        string[] str = m_rawMapData.cy.Split(',');
+        string[] cyNames = m_rawMapData.cy.Split(',');
 
-        for (int i = 0; i < str.Length; i++)
+        for (int i = 0; i < cyNames.Length; i++)
         {
             ChengYu cy = new ChengYu();
-            cy.Name =  str[i];
-            CiTiao ct = new CiTiao();
-
-            ct = DBHandler.searchCiTiao(cy.Name);
+            cy.Name =  cyNames[i];
+            CiTiao ct = DBHandler.searchCiTiao(cy.Name);
             cy.Mean = ct.mean;
             cy.Chuchu = ct.chuchu;
             cy.PinYin = ct.pinyin;
@@ -325,8 +323,7 @@ public class GM_XXL : MonoBehaviour
                     // 判断上下左右是否有有效格子                   
                     if (this.bSideWithValidBox(x, y))
                     {
-                        Vector2 vector2 = new Vector2(x, y);
-                        tmpBoxes.Add(vector2);
+                        tmpBoxes.Add(new Vector2(x, y));
                     }
                 }
             }
@@ -345,22 +342,22 @@ public class GM_XXL : MonoBehaviour
         // 从随机表中取出需要的个数乱序排列              
         for (int i = 0; i < m_rawMapData.prizeList.Count; i++)
         {
-            Vector2 vector2 = tmpBoxes[randomIndexArr[i]];
+            Vector2 cellPos = tmpBoxes[randomIndexArr[i]];
             GameObject box = Instantiate(Resources.Load("prefabs/MyBox")) as GameObject;
             box.transform.SetParent(m_gridObj.transform, false);
             Vector3 boxPos = new Vector3(
-                    MapData_XXL.offsetx + vector2.x * (MapData_XXL.w + MapData_XXL.gap) + MapData_XXL.w / 2,
-                    MapData_XXL.offsety + vector2.y * (MapData_XXL.h + MapData_XXL.gap) + MapData_XXL.h / 2,
+                    MapData_XXL.offsetx + cellPos.x * (MapData_XXL.w + MapData_XXL.gap) + MapData_XXL.w / 2,
+                    MapData_XXL.offsety + cellPos.y * (MapData_XXL.h + MapData_XXL.gap) + MapData_XXL.h / 2,
                     0);
             box.transform.localPosition = boxPos;
-            Box tmp = box.transform.Find("box").GetComponent<Box>();
-            tmp.SetPosIndex(vector2);
-            tmp.initByType(Box.BoxType.TYPE_TREASURE, m_rawMapData.prizeList[i]);
+            Box boxData = box.transform.Find("box").GetComponent<Box>();
+            boxData.SetPosIndex(cellPos);
+            boxData.initByType(Box.BoxType.TYPE_TREASURE, m_rawMapData.prizeList[i]);
             m_specialBoxList.Add(box);
-            m_gridMapping[(int)vector2.y, (int)vector2.x] = box;
+            m_gridMapping[(int)cellPos.y, (int)cellPos.x] = box;
             // 修改地图数据字符串                
             char[] tmpCharArr = m_rawMapData.mapStr.ToCharArray();
-            tmpCharArr[(int)vector2.y * MapData_XXL.gridWidth + (int)vector2.x] = 'p';
+            tmpCharArr[(int)cellPos.y * MapData_XXL.gridWidth + (int)cellPos.x] = 'p';
             m_rawMapData.mapStr = new string(tmpCharArr);
         }
     }
@@ -378,21 +375,21 @@ public class GM_XXL : MonoBehaviour
     {
         int total = MapData_XXL.gridHeight * MapData_XXL.gridWidth;
 
-        int w = MapData_XXL.gridWidth;
+        int width = MapData_XXL.gridWidth;
 
         for (int i = 0; i < total; i++)
         {
-            char grid = m_rawMapData.mapStr[i];
+            char cellChar = m_rawMapData.mapStr[i];
 
-            Vector2 vector2 = new Vector2(i % w, i / w);
+            Vector2 cellPos = new Vector2(i % width, i / width);
 
             // Any character outside '0'..'5' becomes a special box. 'a' is a cross bomb; every
             // other such character stays TYPE_NORMAL with empty text.
-            if (grid - 48 < 0 || grid - 48 > 5)
+            if (cellChar - 48 < 0 || cellChar - 48 > 5)
             {
                 Box.BoxType type = Box.BoxType.TYPE_NORMAL;
 
-                if (grid == 'a')
+                if (cellChar == 'a')
                 {
                     type = Box.BoxType.TYPE_BOMB_CROSS;   // 十字雷
                 }
@@ -400,30 +397,29 @@ public class GM_XXL : MonoBehaviour
                 GameObject box = Instantiate(Resources.Load("prefabs/MyBox")) as GameObject;
                 box.transform.SetParent(m_gridObj.transform, false);
                 Vector3 boxPos = new Vector3(
-                    MapData_XXL.offsetx + vector2.x * (MapData_XXL.w + MapData_XXL.gap) + MapData_XXL.w / 2,
-                    MapData_XXL.offsety + vector2.y * (MapData_XXL.h + MapData_XXL.gap) + MapData_XXL.h / 2,
+                    MapData_XXL.offsetx + cellPos.x * (MapData_XXL.w + MapData_XXL.gap) + MapData_XXL.w / 2,
+                    MapData_XXL.offsety + cellPos.y * (MapData_XXL.h + MapData_XXL.gap) + MapData_XXL.h / 2,
                     0);
                 box.transform.localPosition = boxPos;
 
-                Box tmp = box.transform.Find("box").GetComponent<Box>(); 
-                tmp.SetPosIndex(vector2);
-                tmp.initByType(type, "");
+                Box boxData = box.transform.Find("box").GetComponent<Box>(); 
+                boxData.SetPosIndex(cellPos);
+                boxData.initByType(type, "");
 
                 m_specialBoxList.Add(box);
-                m_gridMapping[(int)vector2.y, (int)vector2.x] = box;
+                m_gridMapping[(int)cellPos.y, (int)cellPos.x] = box;
             }
         }
     }
 
     void createNormalBoxes()
     {
-        System.DateTime now = System.DateTime.Now;
         // The seed comes from the clock ticks, so each run of the level gives a different tile
         // layout and treasure placement.
-        UnityEngine.Random.seed = (int)now.Ticks;
+        UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
         int randInt = UnityEngine.Random.Range(0, 100) % 3;
 
-        int tmp = 0;
+        int tileCount = 0;
         GameObject prefabBox = Resources.Load("prefabs/MyBox") as GameObject;
         for (int i = 0; i < m_currChengyuList.Count; i++)
         {
@@ -436,21 +432,21 @@ public class GM_XXL : MonoBehaviour
 
                 // Each idiom is split into exactly four one-character tiles, so every name in the
                 // map's cy list must be at least four characters long.
-                string name = m_currChengyuList[i].Name.Substring(j, 1);
+                string cyChar = m_currChengyuList[i].Name.Substring(j, 1);
 
-                // The first nine tiles created (tmp 0..8) are normal and every tile after that is
-                // a monster. For example, 3 idioms give 12 tiles, so tiles 10, 11 and 12 start as
+                // The first nine tiles created (tileCount 0..8) are normal and every tile after that
+                // is a monster. For example, 3 idioms give 12 tiles, so tiles 10, 11 and 12 start as
                 // monsters.
-                if (tmp > 8)
+                if (tileCount > 8)
                 {                           
-                    boxData.initByType(Box.BoxType.TYPE_MONSTER, name);
+                    boxData.initByType(Box.BoxType.TYPE_MONSTER, cyChar);
                 }
                 else
                 {
-                    boxData.initByType(Box.BoxType.TYPE_NORMAL, name);
+                    boxData.initByType(Box.BoxType.TYPE_NORMAL, cyChar);
                 }
                 m_boxList.Add(box);
-                tmp++;
+                tileCount++;
             }
         }
     }
@@ -458,12 +454,12 @@ public class GM_XXL : MonoBehaviour
     public void placeBoxes()
     {
         int N = m_boxList.Count;
-        int[] arr = new int[N];
+        int[] randomIndexArr = new int[N];
         for (int i = 0; i < N; i++)
         {
-            arr[i] = i;
+            randomIndexArr[i] = i;
         }
-        Global.g_randomArr(ref arr, N);
+        Global.g_randomArr(ref randomIndexArr, N);
 
         List<Vector2> posList = new List<Vector2>();
 
@@ -475,16 +471,16 @@ public class GM_XXL : MonoBehaviour
         // as there are tiles (4 per idiom), because both are walked by the same index i.
         for (int i = 0; i < total; i++)
         {
-            Vector2 vector2 = new Vector2(i % width, i / width);
+            Vector2 cellPos = new Vector2(i % width, i / width);
 
             if (m_rawMapData.mapStr[i] == '1')
             {
-                posList.Add(vector2);
+                posList.Add(cellPos);
             } 
          } 
 
-        // Tile arr[i] goes to the i-th '1' cell, so the shuffled arr is what scatters the idiom
-        // characters across the grid.
+        // Tile randomIndexArr[i] goes to the i-th '1' cell, so the shuffled randomIndexArr is what
+        // scatters the idiom characters across the grid.
         for (int i = 0; i < N; i++)
         {            
             Vector3 resPos = new Vector3(
@@ -495,7 +491,7 @@ public class GM_XXL : MonoBehaviour
             // gives the drop-in animation.
             Vector3 tmpPos = resPos + new Vector3(0, 1000, 0);
 
-            GameObject box = m_boxList[arr[i]];
+            GameObject box = m_boxList[randomIndexArr[i]];
             box.transform.localPosition = tmpPos;
             box.transform.SetAsLastSibling();
             box.transform.Find("box").GetComponent<Box>().SetPosIndex(posList[i]);
@@ -610,7 +606,7 @@ public class GM_XXL : MonoBehaviour
     IEnumerator CheckChengYuInternal()
     {
         bool bOk = false;
-        string name = "";
+        string cyName = "";
         if (m_selectdBoxList.Count == 4)
         {            
             // The selection is copied and cleared before the yield, so the player can start a new
@@ -620,12 +616,12 @@ public class GM_XXL : MonoBehaviour
 
             // Characters are joined in the order the tiles were picked, so the same four tiles
             // picked in a different order do not match.
-            string str = "";
+            string selectedTxt = "";
             for (int i = 0; i < selectBoxList.Count; i++)
             {
-                str += selectBoxList[i].GetComponent<Box>().m_txt;
+                selectedTxt += selectBoxList[i].GetComponent<Box>().m_txt;
             }
-            Debug.Log(str);
+            Debug.Log(selectedTxt);
 
             // Only the first unfinished idiom with this exact name is marked. A duplicate name in
             // the list needs a second, separate match.
@@ -633,10 +629,10 @@ public class GM_XXL : MonoBehaviour
             {
                 if (!m_currChengyuList[i].bFinished)
                 {
-                    if (m_currChengyuList[i].Name == str)
+                    if (m_currChengyuList[i].Name == selectedTxt)
                     {
                         m_currChengyuList[i].bFinished = true;
-                        name = m_currChengyuList[i].Name;
+                        cyName = m_currChengyuList[i].Name;
                         bOk = true;
                         break;
                     }
@@ -657,7 +653,7 @@ public class GM_XXL : MonoBehaviour
                 }
                 else
                 {                    
-                    bTaskFinish = m_task.checkTask(m_currChengyuList, name);
+                    bTaskFinish = m_task.checkTask(m_currChengyuList, cyName);
                 }
 
                 if (bTaskFinish)
@@ -798,22 +794,22 @@ public class GM_XXL : MonoBehaviour
     /// Setting State_FINISH first makes each treasure pay out only once, even when several bombs
     /// reach it. A box with an empty prize code is never opened.
     /// </summary>
-    private void treasureBomb(Box a)
+    private void treasureBomb(Box box)
     {
-        if (a.m_state != Box.BoxState.State_FINISH)
+        if (box.m_state != Box.BoxState.State_FINISH)
         {
-            if (a.m_prizeCode != "")
+            if (box.m_prizeCode != "")
             {
-                a.m_state = Box.BoxState.State_FINISH;
-                a.bombAndEffectForDelay(0.0f);
-                m_prizeGotList.Add(a.m_prizeCode);
+                box.m_state = Box.BoxState.State_FINISH;
+                box.bombAndEffectForDelay(0.0f);
+                m_prizeGotList.Add(box.m_prizeCode);
             }
         }
     }
 
-    public void crossBomb(Box a)
+    public void crossBomb(Box bomb)
     {
-        StartCoroutine(crossBombing(a));
+        StartCoroutine(crossBombing(bomb));
     }
 
     /// <summary>
@@ -823,11 +819,10 @@ public class GM_XXL : MonoBehaviour
     /// </summary>
     private List<GameObject> findBoxesByCy(ChengYu cy)
     {
-        ChengYu chengyu = cy as ChengYu;
         GameObject first = null;
         GameObject second = null;
         GameObject third = null;
-        GameObject fouth = null;
+        GameObject fourth = null;
         for (int i = 0; i < m_boxList.Count; i++)
         {
             Box b = m_boxList[i].GetComponentInChildren<Box>(true);
@@ -837,33 +832,33 @@ public class GM_XXL : MonoBehaviour
                 {
                     if (first == null)
                     {
-                        if (b.m_txt[0] == chengyu.Name[0])
+                        if (b.m_txt[0] == cy.Name[0])
                         {
-                            first = (GameObject)m_boxList[i];
+                            first = m_boxList[i];
                             continue;
                         }
                     }
                     if (second == null)
                     {
-                        if (b.m_txt[0] == chengyu.Name[1])
+                        if (b.m_txt[0] == cy.Name[1])
                         {
-                            second = (GameObject)m_boxList[i];
+                            second = m_boxList[i];
                             continue;
                         }
                     }
                     if (third == null)
                     {
-                        if (b.m_txt[0] == chengyu.Name[2])
+                        if (b.m_txt[0] == cy.Name[2])
                         {
-                            third = (GameObject)m_boxList[i];
+                            third = m_boxList[i];
                             continue;
                         }
                     }
-                    if (fouth == null)
+                    if (fourth == null)
                     {
-                        if (b.m_txt[0] == chengyu.Name[3])
+                        if (b.m_txt[0] == cy.Name[3])
                         {
-                            fouth = (GameObject)m_boxList[i];
+                            fourth = m_boxList[i];
                             continue;
                         }
                     }
@@ -871,7 +866,7 @@ public class GM_XXL : MonoBehaviour
             }
 
             // The scan stops as soon as all four slots are filled.
-            if (first != null && second != null && third != null && fouth != null)
+            if (first != null && second != null && third != null && fourth != null)
             {
                 break;
             }
@@ -880,7 +875,7 @@ public class GM_XXL : MonoBehaviour
         res.Add(first);
         res.Add(second);
         res.Add(third);
-        res.Add(fouth);
+        res.Add(fourth);
         return res;
     }
 
@@ -892,7 +887,7 @@ public class GM_XXL : MonoBehaviour
     {
         List<Vector2> baseList = new List<Vector2>();
         baseList.Add(cyBlock.GetComponent<Box>().m_posIndex);
-        List<Vector2> resList = getUnfrozenBlocks(baseList);
+        List<Vector2> resList = getOccupiedNeighbours(baseList);
         for (int i = 0; i < resList.Count; i++)
         {
             GameObject go = m_gridMapping[(int)resList[i].y, (int)resList[i].x];
@@ -919,19 +914,19 @@ public class GM_XXL : MonoBehaviour
 
     private void bombChengYu(List<GameObject> selectdBoxList)
     {
-        string str = "";
+        string cyTxt = "";
         for (int i = 0; i < selectdBoxList.Count; i++)
         {
             // Tiles are marked finished at once so they cannot be picked again. Each one explodes
             // 0.3 s after the one before it.
             selectdBoxList[i].GetComponent<Box>().m_state = Box.BoxState.State_FINISH;
             selectdBoxList[i].GetComponent<Box>().bombAndEffectForDelay(i * 0.3f);
-            str += selectdBoxList[i].GetComponent<Box>().m_txt;
+            cyTxt += selectdBoxList[i].GetComponent<Box>().m_txt;
         }
         // The gourd shake at 2.0 s and the task panel update at 2.3 s come after the staggered
         // explosions.
         Invoke("shakeHuLuAndTalk", 2.0f);
-        StartCoroutine(updatePaper(str));
+        StartCoroutine(updatePaper(cyTxt));
         Invoke("updateTaskPanel", 2.3f);
     }
 
@@ -983,7 +978,7 @@ public class GM_XXL : MonoBehaviour
         {
             string[] talks = new string[] { "干得好，漂亮。", "哇，又一个。你真是厉害。", "孺子可教也。", "看来我等会得送你点什么礼物。", "成语和美酒都不可或缺，:)" };
 
-            m_npc.transform.GetComponent<npc>().talk(talks[UnityEngine.Random.Range(0, 5)]);
+            m_npc.transform.GetComponent<npc>().talk(talks[UnityEngine.Random.Range(0, talks.Length)]);
         }
         
     }
@@ -1062,44 +1057,44 @@ public class GM_XXL : MonoBehaviour
     /// Returns the occupied cells to the up, down, left and right of each input cell, using the
     /// 0..7 bounds of the 8x8 grid. A cell shared by two input cells is listed twice.
     /// </summary>
-    private List<Vector2> getUnfrozenBlocks(List<Vector2> resBlocks)
+    private List<Vector2> getOccupiedNeighbours(List<Vector2> baseBlocks)
     {
         List<Vector2> ret = new List<Vector2>();
-        for (int i = 0; i < resBlocks.Count; i++)
+        for (int i = 0; i < baseBlocks.Count; i++)
         {
-            Vector2 vector2 = new Vector2(resBlocks[i].x, resBlocks[i].y + 1);
-            if (vector2.x >= 0 && vector2.y >= 0 && vector2.x <= 7 && vector2.y <= 7)
+            Vector2 neighbour = new Vector2(baseBlocks[i].x, baseBlocks[i].y + 1);
+            if (neighbour.x >= 0 && neighbour.y >= 0 && neighbour.x <= 7 && neighbour.y <= 7)
             {
-                if (m_gridMapping[(int)vector2.y, (int)vector2.x] != null)
+                if (m_gridMapping[(int)neighbour.y, (int)neighbour.x] != null)
                 {
-                    ret.Add(vector2);
+                    ret.Add(neighbour);
                 }
             }
 
-            vector2 = new Vector2(resBlocks[i].x, resBlocks[i].y - 1);
-            if (vector2.x >= 0 && vector2.y >= 0 && vector2.x <= 7 && vector2.y <= 7)
+            neighbour = new Vector2(baseBlocks[i].x, baseBlocks[i].y - 1);
+            if (neighbour.x >= 0 && neighbour.y >= 0 && neighbour.x <= 7 && neighbour.y <= 7)
             {
-                if (m_gridMapping[(int)vector2.y, (int)vector2.x] != null)
+                if (m_gridMapping[(int)neighbour.y, (int)neighbour.x] != null)
                 {
-                    ret.Add(vector2);
+                    ret.Add(neighbour);
                 }
             }
 
-            vector2 = new Vector2(resBlocks[i].x - 1, resBlocks[i].y);
-            if (vector2.x >= 0 && vector2.y >= 0 && vector2.x <= 7 && vector2.y <= 7)
+            neighbour = new Vector2(baseBlocks[i].x - 1, baseBlocks[i].y);
+            if (neighbour.x >= 0 && neighbour.y >= 0 && neighbour.x <= 7 && neighbour.y <= 7)
             {
-                if (m_gridMapping[(int)vector2.y, (int)vector2.x] != null)
+                if (m_gridMapping[(int)neighbour.y, (int)neighbour.x] != null)
                 {
-                    ret.Add(vector2);
+                    ret.Add(neighbour);
                 }
             }
 
-            vector2 = new Vector2(resBlocks[i].x + 1, resBlocks[i].y);
-            if (vector2.x >= 0 && vector2.y >= 0 && vector2.x <= 7 && vector2.y <= 7)
+            neighbour = new Vector2(baseBlocks[i].x + 1, baseBlocks[i].y);
+            if (neighbour.x >= 0 && neighbour.y >= 0 && neighbour.x <= 7 && neighbour.y <= 7)
             {
-                if (m_gridMapping[(int)vector2.y, (int)vector2.x] != null)
+                if (m_gridMapping[(int)neighbour.y, (int)neighbour.x] != null)
                 {
-                    ret.Add(vector2);
+                    ret.Add(neighbour);
                 }
             }
         }
@@ -1115,8 +1110,8 @@ public class GM_XXL : MonoBehaviour
     {
         // The effect is placed 1000 units toward the camera on z so it draws in front of the
         // boxes.
-        Vector3 vector3 = box.transform.parent.localPosition - new Vector3(0, 0, 1000);
-        GameObject obj = Effect.createBoxBomb_Ef(box.transform.parent.parent, vector3);
+        Vector3 efPos = box.transform.parent.localPosition - new Vector3(0, 0, 1000);
+        GameObject obj = Effect.createBoxBomb_Ef(box.transform.parent.parent, efPos);
         // The neighbour effects wait 0.5 s to line up with the explosion, and the pooled effect
         // object is recycled after a further 2.8 s.
         yield return new WaitForSeconds(0.5f);
@@ -1167,7 +1162,7 @@ public class GM_XXL : MonoBehaviour
         {
             if (!m_currChengyuList[i].bFinished)
             {
-                ChengYu tmp = m_currChengyuList[i] as ChengYu;
+                ChengYu tmp = m_currChengyuList[i];
                 // 提示这个成语
                 List<GameObject> boxList = findBoxesByCy(tmp);
                 for (int j = 0; j < boxList.Count; j++)
@@ -1264,8 +1259,7 @@ public class GM_XXL : MonoBehaviour
     {
         GameObject obj = GameObject.Find("Canvas/Image/top_panel/task_btn/task_detail");
         // Each call flips the detail panel between shown and hidden.
-        bool b = !obj.activeSelf;
-        obj.SetActive(b);
+        obj.SetActive(!obj.activeSelf);
     }
 
     public void hideTaskDetailPanel()
@@ -1408,7 +1402,7 @@ public class GM_XXL : MonoBehaviour
     /// <summary>
     /// Returns the first unfinished idiom tile in list order, or null when none is left.
     /// </summary>
-    private GameObject getRandomUnFinishBox()
+    private GameObject getFirstUnFinishBox()
     {
         GameObject ret = null;
         for (int i = 0; i < m_boxList.Count; i++)

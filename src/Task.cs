@@ -58,7 +58,7 @@ public class Task  {
         if(m_taskType == TASK_TYPE.PATCH) {
             for(int i=0; i<cyBoxes.Count; i++) {
                 if(cyBoxes[i].transform.parent.Find("patch").gameObject.activeSelf) {
-                    int posIndex = (int)cyBoxes[i].GetComponent<Box>().m_posIndex.y * 8 + (int)cyBoxes[i].GetComponent<Box>().m_posIndex.x;
+                    int posIndex = (int)cyBoxes[i].GetComponent<Box>().m_posIndex.y * GM_XXL.GRID_W + (int)cyBoxes[i].GetComponent<Box>().m_posIndex.x;
                     //找到一样的posIndex
                     for(int j=0; j<m_patchItemList.Count; j++) {
                         if(m_patchItemList[j].posIndex == posIndex) {
