@@ -177,18 +177,18 @@ namespace DG.Tweening
     /// <summary>The DO... shortcuts on transforms and UI, as the project calls them.</summary>
     public static class ShortcutExtensions
     {
-        static float[] V(Vector3 v) => new[] { v.x, v.y, v.z };
-        static Vector3 L(float[] a, float[] b, float t, int loop) =>
+        static float[] ToFloats(Vector3 v) => new[] { v.x, v.y, v.z };
+        static Vector3 Interpolate(float[] a, float[] b, float t, int loop) =>
             new Vector3(a[0] + (b[0] - a[0]) * (t + loop), a[1] + (b[1] - a[1]) * (t + loop), a[2] + (b[2] - a[2]) * (t + loop));
 
-        static Tweener Vec(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>
-            new Tweener(target, duration, V(end), () => V(get()), (a, b, t, loop) => set(L(a, b, t, loop)));
+        static Tweener VectorTween(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>
+            new Tweener(target, duration, ToFloats(end), () => ToFloats(get()), (a, b, t, loop) => set(Interpolate(a, b, t, loop)));
 
-        static Tweener Axis(Transform tr, bool local, int axis, float end, float duration)
+        static Tweener AxisTween(Transform tr, bool local, int axis, float end, float duration)
         {
             Func<Vector3> get = () => local ? tr.localPosition : tr.position;
             Action<Vector3> set = v => { if (local) tr.localPosition = v; else tr.position = v; };
-            return new Tweener(tr, duration, new[] { end }, () => new[] { V(get())[axis] }, (a, b, t, loop) =>
+            return new Tweener(tr, duration, new[] { end }, () => new[] { ToFloats(get())[axis] }, (a, b, t, loop) =>
             {
                 Vector3 v = get();
                 float x = a[0] + (b[0] - a[0]) * (t + loop);
@@ -198,49 +198,49 @@ namespace DG.Tweening
         }
 
         // Blendable tweens add their change to the value instead of setting it.
-        static Tweener By(object target, Func<Vector3> get, Action<Vector3> set, Vector3 by, float duration)
+        static Tweener BlendTween(object target, Func<Vector3> get, Action<Vector3> set, Vector3 by, float duration)
         {
             Vector3 applied = Vector3.zero;
-            return new Tweener(target, duration, V(by), () => new float[3], (a, b, t, loop) =>
+            return new Tweener(target, duration, ToFloats(by), () => new float[3], (a, b, t, loop) =>
             {
-                Vector3 now = L(a, b, t, loop);
+                Vector3 now = Interpolate(a, b, t, loop);
                 set(get() + now - applied);
                 applied = now;
             });
         }
 
         public static Tweener DOMove(this Transform tr, Vector3 end, float duration, bool snapping = false) =>
-            Vec(tr, () => tr.position, v => tr.position = v, end, duration);
-        public static Tweener DOMoveX(this Transform tr, float end, float duration, bool snapping = false) => Axis(tr, false, 0, end, duration);
-        public static Tweener DOMoveY(this Transform tr, float end, float duration, bool snapping = false) => Axis(tr, false, 1, end, duration);
+            VectorTween(tr, () => tr.position, v => tr.position = v, end, duration);
+        public static Tweener DOMoveX(this Transform tr, float end, float duration, bool snapping = false) => AxisTween(tr, false, 0, end, duration);
+        public static Tweener DOMoveY(this Transform tr, float end, float duration, bool snapping = false) => AxisTween(tr, false, 1, end, duration);
         public static Tweener DOLocalMove(this Transform tr, Vector3 end, float duration, bool snapping = false) =>
-            Vec(tr, () => tr.localPosition, v => tr.localPosition = v, end, duration);
-        public static Tweener DOLocalMoveX(this Transform tr, float end, float duration, bool snapping = false) => Axis(tr, true, 0, end, duration);
-        public static Tweener DOLocalMoveY(this Transform tr, float end, float duration, bool snapping = false) => Axis(tr, true, 1, end, duration);
+            VectorTween(tr, () => tr.localPosition, v => tr.localPosition = v, end, duration);
+        public static Tweener DOLocalMoveX(this Transform tr, float end, float duration, bool snapping = false) => AxisTween(tr, true, 0, end, duration);
+        public static Tweener DOLocalMoveY(this Transform tr, float end, float duration, bool snapping = false) => AxisTween(tr, true, 1, end, duration);
         public static Tweener DOScale(this Transform tr, Vector3 end, float duration) =>
-            Vec(tr, () => tr.localScale, v => tr.localScale = v, end, duration);
+            VectorTween(tr, () => tr.localScale, v => tr.localScale = v, end, duration);
         public static Tweener DOScale(this Transform tr, float end, float duration) => DOScale(tr, new Vector3(end, end, end), duration);
         public static Tweener DORotate(this Transform tr, Vector3 end, float duration, RotateMode mode = RotateMode.Fast) =>
-            Vec(tr, () => Signed(tr.eulerAngles), v => tr.eulerAngles = v, end, duration);
+            VectorTween(tr, () => Signed(tr.eulerAngles), v => tr.eulerAngles = v, end, duration);
         public static Tweener DOLocalRotate(this Transform tr, Vector3 end, float duration, RotateMode mode = RotateMode.Fast) =>
-            Vec(tr, () => Signed(tr.localEulerAngles), v => tr.localEulerAngles = v, end, duration);
+            VectorTween(tr, () => Signed(tr.localEulerAngles), v => tr.localEulerAngles = v, end, duration);
         static Vector3 Signed(Vector3 e) => new Vector3(e.x > 180 ? e.x - 360 : e.x, e.y > 180 ? e.y - 360 : e.y, e.z > 180 ? e.z - 360 : e.z);
 
         public static Tweener DOBlendableLocalMoveBy(this Transform tr, Vector3 by, float duration, bool snapping = false) =>
-            By(tr, () => tr.localPosition, v => tr.localPosition = v, by, duration);
+            BlendTween(tr, () => tr.localPosition, v => tr.localPosition = v, by, duration);
         public static Tweener DOBlendableScaleBy(this Transform tr, Vector3 by, float duration) =>
-            By(tr, () => tr.localScale, v => tr.localScale = v, by, duration);
+            BlendTween(tr, () => tr.localScale, v => tr.localScale = v, by, duration);
         public static Tweener DOBlendableRotateBy(this Transform tr, Vector3 by, float duration, RotateMode mode = RotateMode.Fast) =>
-            By(tr, () => tr.localEulerAngles, v => tr.localEulerAngles = v, by, duration);
+            BlendTween(tr, () => tr.localEulerAngles, v => tr.localEulerAngles = v, by, duration);
 
         /// <summary>Moves to end while hopping numJumps times jumpPower high.</summary>
         public static Tweener DOLocalJump(this Transform tr, Vector3 end, float jumpPower, int numJumps, float duration, bool snapping = false) =>
-            new Tweener(tr, duration, V(end), () => V(tr.localPosition), (a, b, t, loop) =>
-                tr.localPosition = L(a, b, t, 0) + new Vector3(0, jumpPower * Math.Abs((float)Math.Sin(Math.PI * numJumps * t)), 0));
+            new Tweener(tr, duration, ToFloats(end), () => ToFloats(tr.localPosition), (a, b, t, loop) =>
+                tr.localPosition = Interpolate(a, b, t, 0) + new Vector3(0, jumpPower * Math.Abs((float)Math.Sin(Math.PI * numJumps * t)), 0));
 
         /// <summary>Shakes the scale around its start and ends where it began.</summary>
         public static Tweener DOShakeScale(this Transform tr, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true) =>
-            new Tweener(tr, duration, new float[3], () => V(tr.localScale), (a, b, t, loop) =>
+            new Tweener(tr, duration, new float[3], () => ToFloats(tr.localScale), (a, b, t, loop) =>
             {
                 float k = t >= 1 ? 0 : strength * (float)Math.Sin(2 * Math.PI * vibrato * t) * (1 - t);
                 tr.localScale = new Vector3(a[0] + k, a[1] + k, a[2] + k);

@@ -30,7 +30,7 @@ public class HSJLTests
     static HSJL_Box Cell(string txt) => Play.Find("Canvas/timu_panel/Panel").GetComponentsInChildren<HSJL_Box>(true)
         .Single(b => b.m_txt == txt);
 
-    static Vector3 Dlg(string name) => Play.Find("Canvas/" + name).transform.localPosition;
+    static Vector3 DlgPosition(string name) => Play.Find("Canvas/" + name).transform.localPosition;
 
     [Fact]
     public void WonLevelPaysTheRemainingTimeSavesPrizesAndOpensTheNextLevel()
@@ -41,7 +41,7 @@ public class HSJLTests
         Tile("蛇").onClick();
         Play.Wait(3);
 
-        Assert.Equal(Vector3.zero, Dlg("FINISH_DLG"));
+        Assert.Equal(Vector3.zero, DlgPosition("FINISH_DLG"));
         Assert.Equal("99", Play.Text("Canvas/FINISH_DLG/data_show/jiangli_txt"));
         Assert.Equal((199, 4, 5), (UserData.g_money, UserData.g_knum, UserData.g_chapter1_enableNum));
         Assert.True(UserDBHandler.bFinishInPrizeTB("cygs_画龙点睛") && UserDBHandler.bFinishInPrizeTB("goods_丹青"));
@@ -98,7 +98,7 @@ public class HSJLTests
         Tile("画").onClick();
         Assert.True(Cell("画").m_chengyuList.All(c => c.bFinish));
         Play.Wait(2.5f);
-        Assert.Equal(Vector3.zero, Dlg("FINISH_DLG"));
+        Assert.Equal(Vector3.zero, DlgPosition("FINISH_DLG"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -114,10 +114,10 @@ public class HSJLTests
         Assert.Equal(Global.FAR_AWAY, Play.Find("Canvas/treasurePanel").GetComponentsInChildren<Treasure>()[1].transform.localPosition);
 
         Play.Wait(29);
-        Assert.NotEqual(Vector3.zero, Dlg("FAIL_DLG"));
+        Assert.NotEqual(Vector3.zero, DlgPosition("FAIL_DLG"));
         Play.Wait(3.2f);
-        Assert.Equal(Vector3.zero, Dlg("FAIL_DLG"));
-        Assert.NotEqual(Vector3.zero, Dlg("FINISH_DLG"));
+        Assert.Equal(Vector3.zero, DlgPosition("FAIL_DLG"));
+        Assert.NotEqual(Vector3.zero, DlgPosition("FINISH_DLG"));
         string counter = Play.Text("Canvas/TitlePanel/timeCounter");
         Play.Wait(3);
         Assert.Equal(counter, Play.Text("Canvas/TitlePanel/timeCounter"));

@@ -80,10 +80,10 @@ public class LXTests
         Play.Wait(3);
 
         // Coins: the percent of the 100 s left (about 35 s were played); knowledge: 1 + 2 prizes.
-        int jingLi = int.Parse(Play.Text("Canvas/FINISH_DLG/data_show/jiangli_txt"));
-        Assert.InRange(jingLi, 60, 70);
-        Assert.Equal(jingLi + "%", Play.Text("Canvas/FINISH_DLG/data_show/jingli_txt"));
-        Assert.Equal(100 + jingLi, PlayerPrefs.GetInt("role_money"));
+        int pay = int.Parse(Play.Text("Canvas/FINISH_DLG/data_show/jiangli_txt"));
+        Assert.InRange(pay, 60, 70);
+        Assert.Equal(pay + "%", Play.Text("Canvas/FINISH_DLG/data_show/jingli_txt"));
+        Assert.Equal(100 + pay, PlayerPrefs.GetInt("role_money"));
         Assert.Equal(4, PlayerPrefs.GetInt("role_knum"));
         Assert.Equal("学识+2", Play.Text("Canvas/FINISH_DLG/prize_show/prizeText"));
         Assert.Equal("你已经收集齐全部的【宝贝】", Play.Text("Canvas/FINISH_DLG/prize_show/memo"));

@@ -59,7 +59,7 @@ public class PDTests
         Play.Wait(2);
     }
 
-    static string Dlg(string path) => Play.Text("Canvas/FINISH_DLG/" + path);
+    static string FinishText(string path) => Play.Text("Canvas/FINISH_DLG/" + path);
 
     [Fact]
     public void WonLevelPaysSavesPrizesOpensNextLevelAndShowsCardsRoleAndRelatedList()
@@ -71,14 +71,14 @@ public class PDTests
 
         Assert.Equal(Vector3.zero, Play.Find("Canvas/FINISH_DLG").transform.localPosition);
         int pay = 100 - Mathf.RoundToInt(Play.Get<Slider>("Canvas/title_panel/MPSlider").value);
-        Assert.Equal(pay.ToString(), Dlg("data_show/jiangli_txt"));
-        Assert.Equal(pay + "%", Dlg("data_show/jingli_txt"));
+        Assert.Equal(pay.ToString(), FinishText("data_show/jiangli_txt"));
+        Assert.Equal(pay + "%", FinishText("data_show/jingli_txt"));
         Assert.Equal(100 + pay, PlayerPrefs.GetInt("role_money"));
         Assert.Equal(1 + 2 + 1, PlayerPrefs.GetInt("role_knum"));
         Assert.True(UserDBHandler.bFinishInPrizeTB("cygs_守株待兔") && UserDBHandler.bFinishInPrizeTB("people_孔子"));
         Assert.Equal(7, PlayerPrefs.GetInt("chapter1_enableNum"));
-        Assert.Equal("本小关全部【宝贝】已找到", Dlg("prize_show/memo"));
-        Assert.Equal("学识+2", Dlg("prize_show/prizeText"));
+        Assert.Equal("本小关全部【宝贝】已找到", FinishText("prize_show/memo"));
+        Assert.Equal("学识+2", FinishText("prize_show/prizeText"));
         Assert.Equal(2, Play.Find("Canvas/FINISH_DLG/prize_show").GetComponentsInChildren<PrizeItem>().Length);
 
         PD_FinishDlg dlg = Play.Get<PD_FinishDlg>("Canvas/FINISH_DLG");
@@ -106,8 +106,8 @@ public class PDTests
     {
         Enter();
         Win(false);
-        Assert.Equal("还剩余 2 件【宝贝】没有收集到", Dlg("prize_show/memo"));
-        Assert.Equal("很遗憾，什么东西也没有发现。。。", Dlg("prize_show/Text"));
+        Assert.Equal("还剩余 2 件【宝贝】没有收集到", FinishText("prize_show/memo"));
+        Assert.Equal("很遗憾，什么东西也没有发现。。。", FinishText("prize_show/Text"));
         Assert.Empty(Play.Find("Canvas/FINISH_DLG/prize_show").GetComponentsInChildren<PrizeItem>());
         Assert.Equal(2, PlayerPrefs.GetInt("role_knum"));
         Assert.True(UserDBHandler.bExistInPrizeTB("people_孔子") && !UserDBHandler.bFinishInPrizeTB("people_孔子"));

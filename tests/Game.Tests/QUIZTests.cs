@@ -9,7 +9,7 @@ using Xunit;
 public class QUIZTests
 {
     const string Ans = "Canvas/optPanel/answer/item";
-    const string Box = "Canvas/MessageBox/win/Text";
+    const string MessageText = "Canvas/MessageBox/win/Text";
     const string Fin = "Canvas/FINISH_DLG/";
 
     /// <summary>Enters quiz3 (chapter 1, level 8) as SelectLevel does; taskWon: goods_虎符 from level 1 won (true), missed (false), never seen (null).</summary>
@@ -84,7 +84,7 @@ public class QUIZTests
 
         // Again: 50 coins, no story; both prizes are already won, so nothing is dealt.
         dlg.OnAgainClick();
-        Assert.Equal("重新来一次需要花费 50 文", Play.Text(Box));
+        Assert.Equal("重新来一次需要花费 50 文", Play.Text(MessageText));
         Sure();
         Assert.Equal(149, UserData.g_money);
         Assert.Null(Play.Find("Canvas/StoryDLG(Clone)"));
@@ -199,12 +199,12 @@ public class QUIZTests
         Enter();
         (UserData.g_money, UserData.g_knum) = (49, 1);
         Play.Get<QUIZ_FinishDlg>("Canvas/FAIL_DLG").OnAgainClick();
-        Assert.Equal("你穷得连50文都没有了，重来一次需要扣除 1 点学识", Play.Text(Box));
+        Assert.Equal("你穷得连50文都没有了，重来一次需要扣除 1 点学识", Play.Text(MessageText));
         Sure();
         Assert.Equal((49, 0, 0), (UserData.g_money, UserData.g_knum, PlayerPrefs.GetInt("role_knum", 9)));
         Assert.Equal("gm_quiz", SceneManager.GetActiveScene().name);
         Play.Get<QUIZ_FinishDlg>("Canvas/FAIL_DLG").OnAgainClick();
-        Assert.Equal("你没钱又没文化，好惨。赶快多学习点！", Play.Text(Box));
+        Assert.Equal("你没钱又没文化，好惨。赶快多学习点！", Play.Text(MessageText));
         Sure();
         Assert.Equal((49, 0), (UserData.g_money, UserData.g_knum));
         Assert.Equal("比喻见识狭小的成语是？", Question());

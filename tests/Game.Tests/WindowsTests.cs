@@ -13,8 +13,8 @@ using Xunit;
 
 public class WindowsTests
 {
-    const string List = "Canvas/dictionaryWindow/rect/bottom_Panel/ScrollViewVertical";
-    const string Box = "Canvas/MessageBox/win/Text";
+    const string DictList = "Canvas/dictionaryWindow/rect/bottom_Panel/ScrollViewVertical";
+    const string MessageText = "Canvas/MessageBox/win/Text";
 
     static StartScene Start()
     {
@@ -24,7 +24,7 @@ public class WindowsTests
     }
 
     static string[] Rows() =>
-        Play.Find(List).GetComponentsInChildren<DicViewCell>().Select(c => c.transform.Find("Text").GetComponent<Text>().text).ToArray();
+        Play.Find(DictList).GetComponentsInChildren<DicViewCell>().Select(c => c.transform.Find("Text").GetComponent<Text>().text).ToArray();
 
     static void Search(string text)
     {
@@ -50,7 +50,7 @@ public class WindowsTests
         Search("  ");
         Assert.Equal(all, Rows());
 
-        Play.Get<DicViewCell>(List + "/item9").OnItemClick();
+        Play.Get<DicViewCell>(DictList + "/item9").OnItemClick();
         Engine.Frame();
         DictionaryDetailWin detail = Play.Get<DictionaryDetailWin>("Canvas/dictionaryDetailWin");
         Assert.Equal(("画龙点睛", "huà lóng diǎn jīng"), (detail.mCyName.text, detail.mPinyin.text));
@@ -69,17 +69,17 @@ public class WindowsTests
     {
         StartScene start = Start();
         start.OnDictionaryBtn();
-        Play.Get<DicViewCell>(List + "/item1").OnLoveToggle(true);
-        Play.Get<DicViewCell>(List + "/item1").OnLoveToggle(true);
+        Play.Get<DicViewCell>(DictList + "/item1").OnLoveToggle(true);
+        Play.Get<DicViewCell>(DictList + "/item1").OnLoveToggle(true);
         Assert.Equal(new[] { "画蛇添足" }, UserDBHandler.searchMyCYBook(""));
 
         Play.Get<DictionaryWindow>("Canvas/dictionaryWindow").OnBackBtn();
         Engine.Frame();
         start.OnDictionaryBtn();
-        Assert.True(Play.Get<Toggle>(List + "/item1/love").isOn);
-        Assert.False(Play.Get<Toggle>(List + "/item0/love").isOn);
+        Assert.True(Play.Get<Toggle>(DictList + "/item1/love").isOn);
+        Assert.False(Play.Get<Toggle>(DictList + "/item0/love").isOn);
 
-        Play.Get<DicViewCell>(List + "/item1").OnLoveToggle(false);
+        Play.Get<DicViewCell>(DictList + "/item1").OnLoveToggle(false);
         Assert.False(UserDBHandler.bExistInMyCyBook("画蛇添足"));
         Assert.Empty(UserDBHandler.searchMyCYBook(""));
         Assert.Empty(Engine.Errors);
@@ -160,7 +160,7 @@ public class WindowsTests
             Play.Get<InputField>("Canvas/feedbackWindow/rect/bottom_Panel/contactInput").text = "qq 12345";
             Play.Get<InputField>("Canvas/feedbackWindow/rect/bottom_Panel/messageInput").text = "   ";
             feedback.OnSend();
-            Assert.Equal("反馈信息不能为空。", Play.Text(Box));
+            Assert.Equal("反馈信息不能为空。", Play.Text(MessageText));
             Assert.False(File.Exists(file));
             Play.Get<MessageBox>("Canvas/MessageBox").sureClick();
             Engine.Frame();
@@ -168,7 +168,7 @@ public class WindowsTests
             Play.Get<InputField>("Canvas/feedbackWindow/rect/bottom_Panel/messageInput").text = "第二关的提示太少了 & 100%";
             feedback.OnSend();
             Engine.Frame();
-            Assert.StartsWith("谢谢您的反馈", Play.Text(Box));
+            Assert.StartsWith("谢谢您的反馈", Play.Text(MessageText));
             string stored = File.ReadAllLines(file).Single();
             Assert.Contains("\"contact\":\"qq 12345\"", stored);
             Assert.Contains("\"message\":\"第二关的提示太少了 & 100%\"", stored);
@@ -179,7 +179,7 @@ public class WindowsTests
             Engine.Frame();
             feedback.OnSend();
             Engine.Frame();
-            Assert.StartsWith("谢谢您的反馈", Play.Text(Box));
+            Assert.StartsWith("谢谢您的反馈", Play.Text(MessageText));
             Assert.Single(File.ReadAllLines(file));
             Assert.Empty(Engine.Errors);
         }
@@ -200,7 +200,7 @@ public class WindowsTests
         Assert.Equal(("50文", "3"), (Play.Text("Canvas/shopWindow/rect/money"), Play.Text("Canvas/shopWindow/rect/goods/tea/num")));
 
         shop.OnBuyFu();
-        Assert.Contains("钱不够", Play.Text(Box));
+        Assert.Contains("钱不够", Play.Text(MessageText));
         Assert.Equal((50, 2), (UserData.g_money, UserData.g_fuNum));
         shop.OnBuyTea();
         Assert.Equal(0, UserData.g_money);
