@@ -7,7 +7,7 @@ public class Effect
     public static GameObject createBoxBomb_Ef(Transform parentObj, Vector3 pos)
     {
         GameObject obj = ObjectPool.GetInstance().GetObj("ef_bomb");
-        obj.transform.parent = parentObj.transform;
+        obj.transform.parent = parentObj;
         obj.transform.localPosition = pos;
         obj.transform.localScale = new Vector3(128f, 128f, 128f);
         obj.GetComponent<ParticleSystem>().Play();
@@ -40,7 +40,7 @@ public class Effect
     public static GameObject createCrossBombH_Ef(Transform parentObj, Vector3 pos)
     {
         GameObject obj = ObjectPool.GetInstance().GetObj("ef_crossbomb_h");
-        obj.transform.parent = parentObj.transform;
+        obj.transform.parent = parentObj;
         obj.transform.localPosition = pos;
         obj.transform.localScale = new Vector3(150f, 150f, 150f);
 
@@ -51,7 +51,7 @@ public class Effect
     public static GameObject createFinder_Ef(Transform parentObj, Vector3 pos)
     {
         GameObject obj = ObjectPool.GetInstance().GetObj("ef_highlight");
-        obj.transform.parent = parentObj.transform;
+        obj.transform.parent = parentObj;
         obj.transform.localPosition = pos;
         obj.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
         obj.transform.DOPause();
@@ -64,11 +64,11 @@ public class Effect
     {
         GameObject obj = ObjectPool.GetInstance().GetObj("ef_jl_cyBomb");
         ParticleSystem ps = obj.GetComponent<ParticleSystem>();
-        obj.transform.parent = parentObj.transform;
+        obj.transform.parent = parentObj;
         obj.transform.localPosition = pos;
         obj.transform.Find("cypanel/cy").GetComponent<TextMesh>().text = cyTxt;
 
-        obj.transform.Find("cypanel").transform.DOBlendableScaleBy(new Vector3(1, 1, 1), 0.5f);
+        obj.transform.Find("cypanel").DOBlendableScaleBy(new Vector3(1, 1, 1), 0.5f);
         ps.Play();
         return obj;
     }
@@ -78,7 +78,7 @@ public class Effect
     {
         GameObject obj = ObjectPool.GetInstance().GetObj("ef_jl_ballBomb");
         ParticleSystem ps = obj.GetComponent<ParticleSystem>();
-        obj.transform.parent = parentObj.transform;
+        obj.transform.parent = parentObj;
         obj.transform.localPosition = pos;
 
         ps.Play();
@@ -90,7 +90,7 @@ public class Effect
     {
         GameObject obj = ObjectPool.GetInstance().GetObj("ef_lx_explosion");
         ParticleSystem ps = obj.GetComponent<ParticleSystem>();
-        obj.transform.parent = parentObj.transform;
+        obj.transform.parent = parentObj;
         obj.transform.localPosition = pos;
         ps.Play();
         return obj;
@@ -101,7 +101,7 @@ public class Effect
     {
         GameObject obj = ObjectPool.GetInstance().GetObj("ef_lx_fail_explosion");
         ParticleSystem ps = obj.GetComponent<ParticleSystem>();
-        obj.transform.parent = parentObj.transform;
+        obj.transform.parent = parentObj;
         obj.transform.localPosition = pos;
         ps.Play();
         return obj;

@@ -68,7 +68,7 @@ public class FHL_FinishDlg : MonoBehaviour {
 
         // Percentage of health left, truncated toward zero, and also the coin payout. Example: 7
         // of 20 left gives (7/20)*100 = 35 coins and "35%". Depends on allLife being nonzero.
-        int prize_money = (int)(((float)remainLife/(float)allLife)*100);
+        int prize_money = (int)(((float)remainLife/allLife)*100);
         string remainLifeS = string.Format("{0}%",prize_money);
         GameObject.Find("Canvas/FINISH_DLG/data_show/life/v").GetComponent<Text>().text = remainLifeS;
         GameObject.Find("Canvas/FINISH_DLG/data_show/prize/v").GetComponent<Text>().text = prize_money.ToString();
@@ -103,16 +103,14 @@ public class FHL_FinishDlg : MonoBehaviour {
         GameObject.Find("Canvas/FINISH_DLG/prize_show/prizeText").GetComponent<UnityEngine.UI.Text>().text = "学识+1";
 
         // m_prebPrizeItem must be assigned in the inspector, or this branch cannot build the item.
-        GameObject item = (GameObject)m_prebPrizeItem;
-        string prizeCode = prize_code;
-        GameObject newItem = (GameObject)(GameObject.Instantiate(item));
+        GameObject newItem = GameObject.Instantiate(m_prebPrizeItem);
         newItem.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
         
         newItem.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
         // SetParent keeps the world transform, so scale and local position are set again after
         // parenting.
         newItem.transform.localPosition = new Vector3(0.0f,-10.0f,0);
-        newItem.GetComponent<PrizeItem>().init(prizeCode,true);
+        newItem.GetComponent<PrizeItem>().init(prize_code,true);
     }
     public void OnClickPrize()
     {

@@ -134,9 +134,9 @@ public class FHL_enemy : MonoBehaviour {
         }
         else if (m_type == EnemyType.TYPE_ARROW1)
         {
-            GameObject bullet_prefab = GameObject.Find("Canvas/top_panel/enemy_bullet_chui");
+            GameObject bulletTemplate = GameObject.Find("Canvas/top_panel/enemy_bullet_chui");
             // The scene object is used as the template, cloned under the same parent.
-            GameObject newObj = (GameObject)Instantiate(bullet_prefab, gameObject.transform.position, Quaternion.Euler(0, 0, 0), bullet_prefab.transform.parent);//创建物体，后面的参数分别是父物体，不偏移，无旋转
+            GameObject newObj = Instantiate(bulletTemplate, gameObject.transform.position, Quaternion.Euler(0, 0, 0), bulletTemplate.transform.parent);//创建物体，后面的参数分别是父物体，不偏移，无旋转
             newObj.transform.localPosition += new Vector3(-100f, 0f, 0f);
             newObj.GetComponent<FHL_Bullet>().setType(FHL_Bullet.BulletType.TYPE_ENEMY_CHUI);
             newObj.GetComponent<FHL_Bullet>().m_powerNum = m_attackHurt;
@@ -145,8 +145,8 @@ public class FHL_enemy : MonoBehaviour {
         }
         else if (m_type == EnemyType.TYPE_ARROW2)
         {
-            GameObject bullet_prefab = GameObject.Find("Canvas/top_panel/enemy_bullet_arrow");
-            GameObject newObj = (GameObject)Instantiate(bullet_prefab, gameObject.transform.position, Quaternion.Euler(0, 0, 0), bullet_prefab.transform.parent);//创建物体，后面的参数分别是父物体，不偏移，无旋转
+            GameObject bulletTemplate = GameObject.Find("Canvas/top_panel/enemy_bullet_arrow");
+            GameObject newObj = Instantiate(bulletTemplate, gameObject.transform.position, Quaternion.Euler(0, 0, 0), bulletTemplate.transform.parent);//创建物体，后面的参数分别是父物体，不偏移，无旋转
             newObj.transform.localPosition += new Vector3(-166f, 6f, 0f);
             newObj.GetComponent<FHL_Bullet>().setType(FHL_Bullet.BulletType.TYPE_ENEMY_CHUI);
             newObj.GetComponent<FHL_Bullet>().m_powerNum = m_attackHurt;

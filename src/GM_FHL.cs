@@ -13,7 +13,7 @@ public class GM_FHL : MonoBehaviour
     private List<string> m_tipList = new List<string>();
     private FHL_Bullet.BulletType m_tmpBulletType;
     public List<string> m_finishCYList;
-    private int m_tmpGeneralEnemyCount;
+    private int m_spawnedEnemyCount;
 
     private float m_tmpGetEnergyNum;
 
@@ -101,7 +101,7 @@ public class GM_FHL : MonoBehaviour
 
         // This counter doubles as the index of the next enemyList entry, and checkFinish compares
         // it with the list length.
-        m_tmpGeneralEnemyCount ++;
+        m_spawnedEnemyCount ++;
 
         m_enemyList.Add(enemy);
     }
@@ -114,7 +114,7 @@ public class GM_FHL : MonoBehaviour
         int offsetIndex = (int)(Random.Range(0f,3f));
 
         // enemyGeneralMode enemies spawn at start. The rest come one at a time through
-        // createRemainEnemy, indexed by m_tmpGeneralEnemyCount.
+        // createRemainEnemy, indexed by m_spawnedEnemyCount.
         int my_enemyCount = m_rawMapData.enemyGeneralMode;
 
         for(int i = 0;i < my_enemyCount;i ++){
@@ -136,8 +136,8 @@ public class GM_FHL : MonoBehaviour
 
         int all_Count = m_rawMapData.enemyList.Length;
         // Once every entry has spawned, further calls do nothing.
-        if(m_tmpGeneralEnemyCount < all_Count){
-            createOneEnemy(basePos + new Vector3(0 - offsetIndex*20,0,0),m_rawMapData.enemyList[m_tmpGeneralEnemyCount]);
+        if(m_spawnedEnemyCount < all_Count){
+            createOneEnemy(basePos + new Vector3(0 - offsetIndex*20,0,0),m_rawMapData.enemyList[m_spawnedEnemyCount]);
         }else{
             return;
         }
@@ -198,21 +198,20 @@ public class GM_FHL : MonoBehaviour
         int ITEM_HEIGHT = 80;//content的行高
         int ITEM_WIDTH = 160;//content的宽度
         int SCROL_HEIGHT = 550;
-        GameObject moveObject = Instantiate(GameObject.Find("Canvas/bottom_panel/Panel/fhl_cy_answer"));
-        moveObject.GetComponent<FHL_CY_ANSWER>().setCy(cy);
-        moveObject.transform.SetParent(content.transform);
+        GameObject answerObj = Instantiate(GameObject.Find("Canvas/bottom_panel/Panel/fhl_cy_answer"));
+        answerObj.GetComponent<FHL_CY_ANSWER>().setCy(cy);
+        answerObj.transform.SetParent(content.transform);
 
         // Rows stack downward 80 units apart, using the count before this answer is added. The
         // third answer goes to y = -160.
-        moveObject.transform.localPosition = new Vector3(ITEM_WIDTH/2,0-ITEM_HEIGHT*cys.Count,0);//初始位置,由于放在content里所以这个position不能随便设置
-        moveObject.transform.localScale = new Vector3(1,1,1);//缩放
-        cys.Add(moveObject);
+        answerObj.transform.localPosition = new Vector3(ITEM_WIDTH/2,0-ITEM_HEIGHT*cys.Count,0);//初始位置,由于放在content里所以这个position不能随便设置
+        answerObj.transform.localScale = new Vector3(1,1,1);//缩放
+        cys.Add(answerObj);
 
         content.GetComponent<RectTransform>().sizeDelta = new Vector2(content.GetComponent<RectTransform>().sizeDelta.x, ITEM_HEIGHT*cys.Count);//设置content的高度
-        int y = 0;
         // Scrolls so the newest rows stay in view. With 3 answers the content is 240 high and y =
         // 240 - 550 + 100 = -210.
-        y = ITEM_HEIGHT*cys.Count - SCROL_HEIGHT+100;//设置content的位置，
+        int y = ITEM_HEIGHT*cys.Count - SCROL_HEIGHT+100;//设置content的位置，
 
         content.transform.localPosition = new Vector3(0,y,0);
 
@@ -305,8 +304,8 @@ public class GM_FHL : MonoBehaviour
         inputObj.GetComponent<InputField>().text = "";
         GameObject.Find("Canvas/bottom_panel/Panel/submit_btn").transform.GetComponent<Button>().interactable = false;
         for(int i = 0;i < checkStr.Length;i ++){
-            GameObject prebObj = GameObject.Find("Canvas/pai_list/pai");
-            GameObject paiObj = Instantiate(prebObj,prebObj.transform.position,Quaternion.Euler(0,0,0),prebObj.transform.parent);
+            GameObject paiTemplate = GameObject.Find("Canvas/pai_list/pai");
+            GameObject paiObj = Instantiate(paiTemplate,paiTemplate.transform.position,Quaternion.Euler(0,0,0),paiTemplate.transform.parent);
             Vector3 oldPos = inputObj.transform.position;
             // check() and its cleanup find tiles by these 1-based names.
             paiObj.name = "pai" + (i+1).ToString();
@@ -372,8 +371,7 @@ public class GM_FHL : MonoBehaviour
                     // The pauses give the tile flight and the energy tween time to play before the
                     // next token is handled.
                     yield return new WaitForSeconds(1.0f);
-                    string tmpName = "Canvas/bottom_panel/Panel/lingPai";
-                    GameObject moveObject = GameObject.Find(tmpName+(i+1).ToString());
+                    GameObject lingPaiObj = GameObject.Find("Canvas/bottom_panel/Panel/lingPai"+(i+1).ToString());
                     for(int j = 0;j < displayStr.Length;j ++){
 
                         Transform tmpTrans = GameObject.Find("Canvas/pai_list/pai"+(j+1).ToString()).transform;
@@ -381,7 +379,7 @@ public class GM_FHL : MonoBehaviour
                         GameObject mvObj = Instantiate(tmpTrans.gameObject,tmpTrans.position,Quaternion.Euler(0,0,0),tmpTrans.parent);
 
                         mvObj.transform.DOScale(0f,0.3f);
-                        mvObj.transform.DOMove(moveObject.transform.position,0.3f).OnComplete(()=>{
+                        mvObj.transform.DOMove(lingPaiObj.transform.position,0.3f).OnComplete(()=>{
                             Destroy(mvObj);
                         });
                     }
@@ -413,18 +411,18 @@ public class GM_FHL : MonoBehaviour
         // tile, and the final one, "pai1", re-enables the submit button that submit disabled. The
         // button stays off until the last tween completes.
         for(int i = 0;i < displayStr.Length;i ++){
-            GameObject prebObj = GameObject.Find("Canvas/pai_list/pai"+(displayStr.Length-i).ToString());
+            GameObject paiObj = GameObject.Find("Canvas/pai_list/pai"+(displayStr.Length-i).ToString());
             if(i == displayStr.Length-1){
-                prebObj.transform.DOLocalMove(prebObj.transform.localPosition + new Vector3(800,0,0),0.3f).SetDelay(i*0.2f).OnComplete(()=>{
+                paiObj.transform.DOLocalMove(paiObj.transform.localPosition + new Vector3(800,0,0),0.3f).SetDelay(i*0.2f).OnComplete(()=>{
 
                     GameObject.Find("Canvas/bottom_panel/Panel/submit_btn").transform.GetComponent<Button>().interactable = true;
 
-                    Destroy(prebObj);
+                    Destroy(paiObj);
                 });
 
             }else{
-                prebObj.transform.DOLocalMove(prebObj.transform.localPosition + new Vector3(800,0,0),0.3f).SetDelay(i*0.2f).OnComplete(()=>{
-                    Destroy(prebObj);
+                paiObj.transform.DOLocalMove(paiObj.transform.localPosition + new Vector3(800,0,0),0.3f).SetDelay(i*0.2f).OnComplete(()=>{
+                    Destroy(paiObj);
                 });
                 
             }
@@ -523,18 +521,18 @@ public class GM_FHL : MonoBehaviour
             return;
         }
 
-        GameObject preb = GameObject.Find("Canvas/toastPanel/fu");
-        GameObject cy = GameObject.Instantiate(preb);
+        GameObject fuTemplate = GameObject.Find("Canvas/toastPanel/fu");
+        GameObject fuCard = GameObject.Instantiate(fuTemplate);
         
-        cy.transform.Find("text").GetComponent<Text>().text = m_tipList[m_tmpTipIndex];
+        fuCard.transform.Find("text").GetComponent<Text>().text = m_tipList[m_tmpTipIndex];
         m_tmpTipIndex ++;
-        cy.transform.parent = preb.transform.parent;
-        cy.transform.localScale = Vector3.one;
+        fuCard.transform.parent = fuTemplate.transform.parent;
+        fuCard.transform.localScale = Vector3.one;
         int rand = Random.Range(-100,100);
-        cy.transform.localPosition = new Vector3(rand,760,0);
+        fuCard.transform.localPosition = new Vector3(rand,760,0);
         // The tip card drops from y = 760 to -2000 at constant speed and is destroyed at the end.
-        cy.transform.DOLocalMoveY(-2000,5f).SetEase(Ease.Linear).OnComplete(()=>{
-            Destroy(cy);
+        fuCard.transform.DOLocalMoveY(-2000,5f).SetEase(Ease.Linear).OnComplete(()=>{
+            Destroy(fuCard);
         });
 
         Global.g_playSound("tip");
@@ -546,7 +544,7 @@ public class GM_FHL : MonoBehaviour
     public bool checkFinish(){
         // The level is won only when every listed enemy has been spawned and none remain in
         // m_enemyList.
-        if(m_tmpGeneralEnemyCount == m_rawMapData.enemyList.Length && m_enemyList.Count == 0){
+        if(m_spawnedEnemyCount == m_rawMapData.enemyList.Length && m_enemyList.Count == 0){
             return true;
         }
         return false;
@@ -556,12 +554,12 @@ public class GM_FHL : MonoBehaviour
         Global.g_playSound("success");
 
         // Remaining life is truncated to an int and passed to the finish dialog.
-        int shengCount = (int)GameObject.Find("Canvas/top_panel/role").GetComponent<FHL_Role>().m_currlifeNum;
+        int remainLife = (int)GameObject.Find("Canvas/top_panel/role").GetComponent<FHL_Role>().m_currlifeNum;
         //弹出一个完成对话框
         GameObject finish_dlg = GameObject.Find("Canvas/FINISH_DLG");
         finish_dlg.transform.localPosition = Vector3.zero + new Vector3(0,1500,0);
         finish_dlg.transform.DOLocalMove(Vector3.zero,0.5f).SetDelay(2.0f);
-        finish_dlg.GetComponent<FHL_FinishDlg>().init(m_finishCYList,m_rawMapData.prize,(int)GameObject.Find("Canvas/top_panel/role").GetComponent<FHL_Role>().m_currlifeNum);
+        finish_dlg.GetComponent<FHL_FinishDlg>().init(m_finishCYList,m_rawMapData.prize,remainLife);
     }
 
     public void showFailDlg(){
@@ -571,10 +569,10 @@ public class GM_FHL : MonoBehaviour
             m_enemyList[i].GetComponent<Animator>().speed = 0;
         }
         Global.g_playSound("fail");
-        GameObject finish_dlg = GameObject.Find("Canvas/FAIL_DLG");
-        finish_dlg.transform.localPosition = Vector3.zero + new Vector3(0,1500,0);
-        finish_dlg.transform.DOLocalMove(Vector3.zero,0.5f).SetDelay(2.0f);
-        finish_dlg.GetComponent<FHL_FinishDlg>().initLost();
+        GameObject failDlg = GameObject.Find("Canvas/FAIL_DLG");
+        failDlg.transform.localPosition = Vector3.zero + new Vector3(0,1500,0);
+        failDlg.transform.DOLocalMove(Vector3.zero,0.5f).SetDelay(2.0f);
+        failDlg.GetComponent<FHL_FinishDlg>().initLost();
     }
 
     void updateTipBtn(){

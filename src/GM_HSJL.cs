@@ -53,7 +53,7 @@ public class GM_HSJL : MonoBehaviour
 
     private void showNpcDialog()
     {
-        GameObject dlg = GameObject.Instantiate(Resources.Load("prefabs/StoryDLG") as GameObject) as GameObject;
+        GameObject dlg = GameObject.Instantiate(Resources.Load("prefabs/StoryDLG") as GameObject);
         // Setting parent directly keeps world position, so scale and position are reset
         // afterwards.
         dlg.transform.parent = GameObject.Find("Canvas").transform;
@@ -64,7 +64,7 @@ public class GM_HSJL : MonoBehaviour
 
     private void showCloudDLG()
     {
-        GameObject dlg = GameObject.Instantiate(Resources.Load("prefabs/CLOUD_DLG") as GameObject) as GameObject;
+        GameObject dlg = GameObject.Instantiate(Resources.Load("prefabs/CLOUD_DLG") as GameObject);
         dlg.transform.parent = GameObject.Find("Canvas").transform;
         dlg.transform.localScale = Vector3.one;
         dlg.transform.localPosition = new Vector3(0, 0, 0);
@@ -131,7 +131,7 @@ public class GM_HSJL : MonoBehaviour
 
         m_remainTime--;
         //进度条
-        GameObject.Find("Canvas/TitlePanel/MPSlider").GetComponent<Slider>().value = (100 - (float)m_remainTime / (float)UserData.g_mp * 100f);
+        GameObject.Find("Canvas/TitlePanel/MPSlider").GetComponent<Slider>().value = (100 - (float)m_remainTime / UserData.g_mp * 100f);
 
         //倒计时闪烁
         if (m_remainTime == 62)
@@ -190,7 +190,6 @@ public class GM_HSJL : MonoBehaviour
                 foreach (GameObject obj in m_chengyuList[i].objList)
                 {
 
-                    string txt = obj.GetComponent<HSJL_Box>().m_txt;
                     if (obj.GetComponent<HSJL_Box>().m_bOK == false)
                     {
                         obj.GetComponent<HSJL_Box>().setFocusState();
@@ -218,8 +217,8 @@ public class GM_HSJL : MonoBehaviour
         List<string> tmpPrizeList = new List<string>();
         for (int i = 0; i < m_rawMapData.prizeList.Count; i++)
         {
-            bool bExit = UserDBHandler.bFinishInPrizeTB(m_rawMapData.prizeList[i]);
-            if (bExit == false)
+            bool bExist = UserDBHandler.bFinishInPrizeTB(m_rawMapData.prizeList[i]);
+            if (bExist == false)
             {
                 tmpPrizeList.Add(m_rawMapData.prizeList[i]);
             }
@@ -240,7 +239,7 @@ public class GM_HSJL : MonoBehaviour
 
         // Grid cells are 70 units with origin at (-350,-370); a cell's centre is offset by half a
         // cell, so column 0 sits at x = -315.
-        int gridSize = 70;
+        int cellSize = 70;
         int start_x = -350;
         int start_y = -350 - 20;
 
@@ -258,15 +257,15 @@ public class GM_HSJL : MonoBehaviour
                 HSJL_Position pos = idiom.positions[p];
                 if (m_objMapping[pos.rowY, pos.columnX] == null)
                 {
-                    GameObject obj_Box = GameObject.Find("Canvas/timu_panel/Panel/Box");
-                    GameObject difBox = GameObject.Instantiate(obj_Box);
-                    difBox.transform.SetParent(obj_Box.transform.parent);
-                    difBox.transform.localPosition = new Vector3(start_x + (pos.columnX + 0.5f) * gridSize, start_y + (pos.rowY + 0.5f) * gridSize, 0);
-                    difBox.transform.localScale = new Vector3(1, 1, 1);
-                    difBox.GetComponent<HSJL_Box>().myInit(pos.text, pos.isVisible);
-                    difBox.GetComponent<HSJL_Box>().bindToChengYu(chengyu);
+                    GameObject boxTemplate = GameObject.Find("Canvas/timu_panel/Panel/Box");
+                    GameObject box = GameObject.Instantiate(boxTemplate);
+                    box.transform.SetParent(boxTemplate.transform.parent);
+                    box.transform.localPosition = new Vector3(start_x + (pos.columnX + 0.5f) * cellSize, start_y + (pos.rowY + 0.5f) * cellSize, 0);
+                    box.transform.localScale = new Vector3(1, 1, 1);
+                    box.GetComponent<HSJL_Box>().myInit(pos.text, pos.isVisible);
+                    box.GetComponent<HSJL_Box>().bindToChengYu(chengyu);
 
-                    m_objMapping[pos.rowY, pos.columnX] = difBox;
+                    m_objMapping[pos.rowY, pos.columnX] = box;
 
                     if (pos.isVisible == false)
                     {
@@ -304,7 +303,7 @@ public class GM_HSJL : MonoBehaviour
             GameObject obj_OptionBox = GameObject.Find("Canvas/opt_panel/opt");
             GameObject optBox = GameObject.Instantiate(obj_OptionBox);
             optBox.transform.SetParent(obj_OptionBox.transform.parent);
-            optBox.transform.localPosition = new Vector3(startPos_x + (((int)(j % keywordsInRow) + 0.5f)) * boxSize, startPos_y - (((int)(j / keywordsInRow) + 0.5f)) * boxSize, 0);
+            optBox.transform.localPosition = new Vector3(startPos_x + (j % keywordsInRow + 0.5f) * boxSize, startPos_y - (j / keywordsInRow + 0.5f) * boxSize, 0);
             optBox.transform.localScale = new Vector3(1, 1, 1);
             // numArr is a shuffled index list, so tiles show keyList in random order.
             optBox.GetComponent<HSJL_OptBox>().myInit(keyList[numArr[j]]);
@@ -326,9 +325,9 @@ public class GM_HSJL : MonoBehaviour
     /// </summary>
     public bool bindOptToFocusBox(HSJL_OptBox opt)
     {
-        var flag = m_focusBox.bindOpt(opt);
+        var bIdiomFinished = m_focusBox.bindOpt(opt);
         opt.bindToBox(m_focusBox);//注意：要双向绑定
-        return flag;
+        return bIdiomFinished;
     }
 
     /// <summary>
@@ -383,7 +382,6 @@ public class GM_HSJL : MonoBehaviour
     public void autoNextFocus()
     {
         bool bFind = false;
-        List<GameObject> bfList = new List<GameObject>();
         for (int i = 0; i < m_focusBox.m_chengyuList.Count; i++)
         {
             for (int j = 0; j < m_focusBox.m_chengyuList[i].objList.Count; j++)
@@ -522,7 +520,7 @@ public class GM_HSJL : MonoBehaviour
     private void initTreasureSystem()
     {
 
-        GameObject obName = GameObject.Find("Canvas/treasurePanel/Treasure");
+        GameObject treasureMould = GameObject.Find("Canvas/treasurePanel/Treasure");
         float canvas_width = GameObject.Find("Canvas").GetComponent<RectTransform>().rect.width;
         float treasure_point = 30f;
         float treasure_point1 = 60f;
@@ -537,8 +535,8 @@ public class GM_HSJL : MonoBehaviour
         //显示
         for (int i = 0; i < m_rawMapData.prizeList.Count; i++)
         {
-            GameObject treasure = GameObject.Instantiate(obName);
-            treasure.transform.SetParent(obName.transform.parent);
+            GameObject treasure = GameObject.Instantiate(treasureMould);
+            treasure.transform.SetParent(treasureMould.transform.parent);
             treasure.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
             treasure.transform.localPosition = posList[i];
             treasure.GetComponent<Treasure>().initPrizeCode(m_rawMapData.prizeList[i]);

@@ -27,7 +27,7 @@ public class HSJL_Box : MonoBehaviour
     {
         m_bOK = true;
 
-        transform.gameObject.GetComponent<Image>().color = Color.green;
+        GetComponent<Image>().color = Color.green;
     }
 
     /// <summary>
@@ -39,10 +39,10 @@ public class HSJL_Box : MonoBehaviour
         HSJL_Box lastFocus = GameObject.Find("Canvas").GetComponent<GM_HSJL>().m_focusBox;
         if (lastFocus && (lastFocus.m_bOK == false))
         {
-            lastFocus.gameObject.transform.GetComponent<Image>().color = Color.white;
+            lastFocus.GetComponent<Image>().color = Color.white;
         }
 
-        transform.gameObject.GetComponent<Image>().color = Color.yellow;
+        GetComponent<Image>().color = Color.yellow;
         GameObject.Find("Canvas").GetComponent<GM_HSJL>().m_focusBox = this;
     }
 

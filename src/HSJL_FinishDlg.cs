@@ -82,20 +82,20 @@ public class HSJL_FinishDlg : MonoBehaviour
             dlgContainer.transform.localScale = Vector3.one;
         }
 
-        var userList = new List<DicViewItemData>();
+        var dataList = new List<DicViewItemData>();
         for (var i = 0; i < m_relateCYList.Count; i++)
         {
-            var userdata = new DicViewItemData();
-            userdata.name = m_relateCYList[i];
-            userdata.bItemLoveFlag = true;
+            var itemData = new DicViewItemData();
+            itemData.name = m_relateCYList[i];
+            itemData.bItemLoveFlag = true;
             // The favourite mark shows whether this idiom is already in the player's own book.
-            userdata.bLove = UserDBHandler.bExistInMyCyBook(userdata.name);
-            userList.Add(userdata);
+            itemData.bLove = UserDBHandler.bExistInMyCyBook(itemData.name);
+            dataList.Add(itemData);
         }
 
-        var table = dlgContainer.GetComponent<RelatedCYListDLG>();
+        var relatedCYListDLG = dlgContainer.GetComponent<RelatedCYListDLG>();
         dlgContainer.transform.localPosition = Vector3.zero;
-        table.displayCyList(userList);
+        relatedCYListDLG.displayCyList(dataList);
     }
 
     public void OnRoleBtn()
@@ -154,14 +154,13 @@ public class HSJL_FinishDlg : MonoBehaviour
 
         for (var i = 0; i < m_prizeCodeList.Count; i++)
         {
-            var key = m_prizeCodeList[i];
-            GameObject tmpObj;
-            tmpObj = Instantiate(m_prebPrizeItem);
-            tmpObj.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
-            tmpObj.transform.localScale = new Vector3(1, 1, 1);
+            var prizeCode = m_prizeCodeList[i];
+            GameObject prizeItem = Instantiate(m_prebPrizeItem);
+            prizeItem.transform.SetParent(GameObject.Find("Canvas/FINISH_DLG/prize_show").transform);
+            prizeItem.transform.localScale = new Vector3(1, 1, 1);
             // Items sit 200 units apart from the left, so the third one is at x = 400.
-            tmpObj.transform.localPosition = new Vector3(200 * i, -10, 0);
-            tmpObj.GetComponent<PrizeItem>().init(key, true);
+            prizeItem.transform.localPosition = new Vector3(200 * i, -10, 0);
+            prizeItem.GetComponent<PrizeItem>().init(prizeCode, true);
         }
     }
 }

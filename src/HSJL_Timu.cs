@@ -1,4 +1,3 @@
-// MapData_HSJL.cs
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
@@ -26,32 +25,32 @@ public class HSJL_Timu
 	/// </summary>
 	public HSJL_Timu(MapData_HSJL rawData)
 	{
-		foreach (var tmpCY in rawData.m_hsjlCiList)
+		foreach (var ciItem in rawData.m_hsjlCiList)
 		{
-			HSJL_Idiom chengyu = new HSJL_Idiom();//第三次： 创建一个HSJL_Idiom类实例
-			chengyu.name = tmpCY.name;
-			chengyu.ori = tmpCY.oriType;
-			for (int i = 0; i < tmpCY.name.Length; i++)//第四次： 遍历一个词语的每个字
+			HSJL_Idiom idiom = new HSJL_Idiom();//第三次： 创建一个HSJL_Idiom类实例
+			idiom.name = ciItem.name;
+			idiom.ori = ciItem.oriType;
+			for (int i = 0; i < ciItem.name.Length; i++)//第四次： 遍历一个词语的每个字
 			{
 				HSJL_Position posData = new HSJL_Position();//第五次： 创建一个词语的位置实例
-				posData.text = tmpCY.name[i].ToString();//获取一个字
-				if (tmpCY.oriType == 1)//竖起词语
+				posData.text = ciItem.name[i].ToString();//获取一个字
+				if (ciItem.oriType == 1)//竖起词语
 				{
-					posData.rowY = tmpCY.startPosY - i;//把开始点+每个字的偏移值得到当前字的坐标
-					posData.columnX = tmpCY.startPosX;
+					posData.rowY = ciItem.startPosY - i;//把开始点+每个字的偏移值得到当前字的坐标
+					posData.columnX = ciItem.startPosX;
 					// Character i is shown at start only when the i-th char of visiableStr is '1';
 					// the string must be at least as long as the name.
-					posData.isVisible = tmpCY.visiableStr[i].ToString() == "1" ? true : false;//获取显示方式
+					posData.isVisible = ciItem.visiableStr[i].ToString() == "1" ? true : false;//获取显示方式
 				}
 				else//横起词语
 				{
-					posData.rowY = tmpCY.startPosY;
-					posData.columnX = tmpCY.startPosX + i;//把开始点+每个字的偏移值得到当前字的坐标
-					posData.isVisible = tmpCY.visiableStr[i].ToString() == "1" ? true : false;//获取显示方式
+					posData.rowY = ciItem.startPosY;
+					posData.columnX = ciItem.startPosX + i;//把开始点+每个字的偏移值得到当前字的坐标
+					posData.isVisible = ciItem.visiableStr[i].ToString() == "1" ? true : false;//获取显示方式
 				}
-				chengyu.positions.Add(posData);
+				idiom.positions.Add(posData);
 			}
-			idioms.Add(chengyu);
+			idioms.Add(idiom);
 		}
 	}
 
