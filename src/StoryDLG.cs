@@ -9,7 +9,7 @@ public class StoryDLG : MonoBehaviour
     public StoryDLG_Data m_dlgData;
 
     int mIndex;
-    Tweener mtt;
+    Tweener mTypeTween;
 
     public FinishHandler m_finishHandler;
 
@@ -41,11 +41,11 @@ public class StoryDLG : MonoBehaviour
 
     public void nextClick()
     {
-        if (mtt.IsActive())
+        if (mTypeTween.IsActive())
         {
             // Killing with completion jumps the text straight to the full line, so a tap during
             // typing finishes the line instead of advancing.
-            mtt.Kill(true);
+            mTypeTween.Kill(true);
         }
         else if (mIndex < m_dlgData.m_dialogList.Count)
         {
@@ -69,12 +69,12 @@ public class StoryDLG : MonoBehaviour
     private void displayDialog(int index)
     {
         {
-            GameObject diatext = transform.Find("rect/dialog/Text").gameObject;
-            diatext.GetComponent<Text>().text = "";
+            GameObject dialogText = transform.Find("rect/dialog/Text").gameObject;
+            dialogText.GetComponent<Text>().text = "";
             // Typing lasts one second per ten characters, so a 30-character line types out over 3
             // seconds.
             float gap = m_dlgData.m_dialogList[index].m_content.Length / 10f;
-            mtt = diatext.GetComponent<Text>().DOText(m_dlgData.m_dialogList[index].m_content, gap);
+            mTypeTween = dialogText.GetComponent<Text>().DOText(m_dlgData.m_dialogList[index].m_content, gap);
         }
 
         // An empty path leaves the previous line's picture in place.
