@@ -89,8 +89,8 @@ public class GM_PP : MonoBehaviour
   }
 
   /// <summary>
-  /// The order matters. spliteStr sets m_sentence and m_spliteList, which cells, boxes, treasure and
-  /// placement all read. Treasure must be set before the boxes are shuffled into place.
+  /// The order matters. spliteStr sets m_sentence and m_spliteList, which cells, boxes, treasure
+  /// and placement all read. Treasure must be set before the boxes are shuffled into place.
   /// </summary>
   void newQuestion(int index)
   {
@@ -147,8 +147,8 @@ public class GM_PP : MonoBehaviour
   }
 
   /// <summary>
-  /// Creates one cell per character of m_sentence, including punctuation, in rows of 8 spaced 80 units.
-  /// Character 9 lands at column 1, row 1.
+  /// Creates one cell per character of m_sentence, including punctuation, in rows of 8 spaced 80
+  /// units. Character 9 lands at column 1, row 1.
   /// </summary>
   void createGridCells()
   {
